@@ -1,0 +1,23 @@
+using UnityEngine;
+
+[ExecuteInEditMode]
+public class AnimatedWidget : MonoBehaviour
+{
+	UIWidget mWidget;
+	public float width = 1f;
+	public float height = 1f;
+
+	void OnEnable ()
+	{
+		mWidget = GetComponent<UIWidget>();
+		LateUpdate();
+	}
+
+	void LateUpdate ()
+	{
+		if (mWidget != null) {
+			mWidget.width = Mathf.RoundToInt(width);
+			mWidget.height = Mathf.RoundToInt(height);
+		}
+	}
+}

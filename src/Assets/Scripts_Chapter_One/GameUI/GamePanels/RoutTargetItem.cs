@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class RoutTargetItem : MonoBehaviour 
+{
+
+	void Start () 
+    {
+	}	
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace SevenZip
+{
+	class DataErrorException : System.ApplicationException
+	{
+		public DataErrorException() : base("Data Error") { }
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace SevenZip
+{
+	class InvalidParamException : System.ApplicationException
+	{
+		public InvalidParamException() : base("Invalid Parameter") { }
+	}
+}

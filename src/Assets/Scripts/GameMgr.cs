@@ -576,7 +576,7 @@ public class GameMgr:BasePanel
                 case LineType.button:
                 case LineType.onebutton:
                     {
-                        DialogeBoxType type = m_currLineData.type == LineType.button ? DialogeBoxType.Button : DialogeBoxType.OneButton;
+                        DialogeBoxType type = m_currLineData.type == LineType.button ? DialogeBoxType.button : DialogeBoxType.onebutton;
 
                         DynamicDialogBoxManager.Instance.AddDyButton(m_currLineData.lefttext, m_currLineData.righttext, 0, type, m_currDialog.Id);
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using cybeZo;
 using Assets.Scripts_Chapter_One.Data.Info.Info;
 using Object = System.Object;
 using Assets.Scripts_Chapter_One.Data.Cache;
@@ -194,7 +195,7 @@ public class DialogueMgr
     {
         foreach (Word word in dialogue.WordsList)
         {
-            if (word.ShowType == ShowType.Aide)
+            if (word.ShowType == ShowType.Words)
             {
                 DialogeBoxs.Add(createDialogueBox(word.Content));
             }
@@ -208,7 +209,7 @@ public class DialogueMgr
 
         if (dialogue.GameOver != true)
         {
-            if (dialogue.Type == DialogueType.None || dialogue.Type == DialogueType.OneButton)
+            if (dialogue.Type == DialogueType.Button || dialogue.Type == DialogueType.OneButton)
             {
                 AddIdalogueToDialogueBoxs(dialogue, selectId);
 
@@ -300,7 +301,7 @@ public class DialogueMgr
     {
         ButtonDecide decide = dialog.Decide as ButtonDecide;
         DialogueBox dialogueBox = new DialogueBox() { m_Order = DialogeBoxs.Count + 1, m_Info = string.Empty };
-        dialogueBox.m_Type = dialog.Type == DialogueType.None ? DialogeBoxType.button : DialogeBoxType.onebutton;
+        dialogueBox.m_Type = dialog.Type == DialogueType.Button ? DialogeBoxType.button : DialogeBoxType.onebutton;
         SelectButton selectButton = new SelectButton() { m_ButtonSelect = selectId,m_RightText = decide.RightButtonText,m_LeftText = decide.LeftButtonText };
         dialogueBox.m_SelectButton = selectButton;
         return dialogueBox;

@@ -2,6 +2,7 @@ using System;
 using selneRo.GameLogic.UILogic;
 using selneRo.Project.Assets.Scripts.RemoteScript;
 using selneRo.RemoteScript.DataMgr;
+using UILogicEventDefine = selneRo.GameLogic.UILogic.UILogicEventDefine;
 using cybeZo;
 
 namespace selneRo.RemoteScript

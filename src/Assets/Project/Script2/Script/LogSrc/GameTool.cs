@@ -149,7 +149,7 @@ public class GameTool
             string resulttemp = string.Empty;
             switch (tempdata.m_Type)
             {
-                case DialogueBoxType.Saying:
+                case DialogeBoxType.Saying:
                     if (bicon)
                     {
                         resulttemp = "icon+" + 20f.ToString();
@@ -187,7 +187,7 @@ public class GameTool
             bool bicon = tempdata.m_Info.Length > 0 ? true : false;
             switch (tempdata.m_Type)
             {
-                case DialogueBoxType.Saying:
+                case DialogeBoxType.Saying:
                     if (bicon)
                     {
                         height += tempdata.height + 20f;

@@ -9,4 +9,12 @@ namespace selneRo.JsonFx
     /// <param name="writer">JsonWriter used for writing</param>
     /// <param name="value">instance to serialize</param>
     public delegate void WriteDelegate<T>(JsonWriter writer, T value);
+
+    public class JsonWriter
+    {
+        public static string Serialize(object value)
+        {
+            throw new NotImplementedException("[story-data]");
+        }
+    }
 }

@@ -26,7 +26,7 @@ namespace Assets.Scripts_Chapter_One.GameUI.GameCorePanel.DynamicScroll
         {
             foreach (var item in dialog.WordsList)
             {
-                if (item.ShowType == ShowType.Normal)
+                if (item.ShowType == ShowType.Words)
                 {
                     AddDyItem(item.Content, item.name);
                 }
@@ -37,7 +37,7 @@ namespace Assets.Scripts_Chapter_One.GameUI.GameCorePanel.DynamicScroll
             }
             if (dialog.GameOver)
                 return;
-            if (dialog.Type == DialogueType.NeedDecide || dialog.Type == DialogueType.OneButton)//带按钮的对话框
+            if (dialog.Type == DialogueType.Button || dialog.Type == DialogueType.OneButton)//带按钮的对话框
                 m_ListDialogBox.Add(CreateDynamicButton(dialog, selectId));
         }
 
@@ -122,7 +122,7 @@ namespace Assets.Scripts_Chapter_One.GameUI.GameCorePanel.DynamicScroll
                 m_Order = m_ListDialogBox.Count + 1,
                 m_Info = string.Empty
             };
-            dyButton.m_Type = dialog.Type == DialogueType.NeedDecide ?
+            dyButton.m_Type = dialog.Type == DialogueType.Button ?
                 DialogeBoxType.button : DialogeBoxType.onebutton;
             SelectButton dyContent = new SelectButton()
             {

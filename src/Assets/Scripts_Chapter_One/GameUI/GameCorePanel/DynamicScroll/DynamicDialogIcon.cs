@@ -163,7 +163,7 @@ namespace Assets.Scripts_Chapter_One.GameUI.GameCorePanel.DynamicScroll
         private void OnClick_Dialog(GameObject obj)
         {
             ResourseManager.Instance.PlayAudioClipSure();
-            if (DynamicScrollBase.UseType.UseType_Dialog == UiUseType)
+            if (DynamicScrollBase.UseType.UseType_GameCore == UiUseType)
                 Opera_AddBookMark();
             else if (DynamicScrollBase.UseType.UseType_BookMark == UiUseType)
             {

@@ -1,0 +1,10 @@
+namespace selneRo
+{
+    public static class TDebug
+    {
+        public static void LogError(string msg)
+        {
+            UnityEngine.Debug.LogError(msg);
+        }
+    }
+}

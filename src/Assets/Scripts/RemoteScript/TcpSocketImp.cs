@@ -51,7 +51,10 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
             mRevEvent.Completed += new EventHandler<SocketAsyncEventArgs>(mRevEvent_Completed);
             Debug.Log("connectServer==" + tcpServerIp +","+ tcpPort);
 
-            clientTcpSocket.ConnectAsync(mRevEvent);
+            if (!clientTcpSocket.ConnectAsync(mRevEvent))//同步完成时不会回调Completed
+            {
+                ProcessConnect(clientTcpSocket, null, mRevEvent);
+            }
         }
         void mRevEvent_Completed(object sender, SocketAsyncEventArgs e)
         {

@@ -1,0 +1,232 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using selneRo.GameLogic.UILogic;
+using selneRo.GameLogic.UILogic.UILogicEventDefine;
+using selneRo.Project.Assets.Scripts.DataManager;
+using selneRo.Project.Assets.Scripts.RemoteScript;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// RemoteManager's sockets against a peer in the test, on loopback; the queue is pumped by UpdateMessage
+    /// (as ThirdPtfMgr.Update does) or by frames.
+    public class NetworkTests : IDisposable
+    {
+        readonly RemoteManager remote = RemoteManager.GetInstance();
+        readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        readonly List<KeyValuePair<EUILogicEvent, Action<object>>> listening = new List<KeyValuePair<EUILogicEvent, Action<object>>>();
+        readonly List<Socket> peers = new List<Socket>();
+
+        public NetworkTests()
+        {
+            remote.CloseSockets(0);
+            remote.UpdateMessage(0f);
+            DropSceneListeners();
+            listener.Start();
+        }
+
+        public void Dispose()
+        {
+            remote.CloseSockets(0);
+            remote.UpdateMessage(0f);
+            foreach (KeyValuePair<EUILogicEvent, Action<object>> l in listening)
+                UILogicManager.Instance.RemoveEventListener(l.Key, l.Value);
+            foreach (Socket p in peers)
+                p.Dispose();
+            listener.Stop();
+        }
+
+        int Port { get { return ((IPEndPoint)listener.LocalEndpoint).Port; } }
+
+        // ThirdPtfMgr (a scene object) listens for the whole process once started: its login handler closes
+        // every socket. Tests other than the login start without it.
+        static void DropSceneListeners()
+        {
+            FieldInfo f = typeof(UILogicManager).GetField("_LogicEventDelegates", BindingFlags.NonPublic | BindingFlags.Instance);
+            Dictionary<EUILogicEvent, Action<object>> table = (Dictionary<EUILogicEvent, Action<object>>)f.GetValue(UILogicManager.Instance);
+            foreach (EUILogicEvent e in new List<EUILogicEvent>(table.Keys))
+                if (table[e] != null)
+                    foreach (Delegate d in table[e].GetInvocationList())
+                        if (d.Target is ThirdPtfMgr)
+                            table[e] -= (Action<object>)d;
+        }
+
+        List<object> Listen(EUILogicEvent e)
+        {
+            List<object> got = new List<object>();
+            Action<object> a = p => got.Add(p);
+            UILogicManager.Instance.AddEventListener(e, a);
+            listening.Add(new KeyValuePair<EUILogicEvent, Action<object>>(e, a));
+            return got;
+        }
+
+        Socket Accept()
+        {
+            Task<Socket> t = listener.AcceptSocketAsync();
+            Assert.True(t.Wait(5000), "no connection");
+            t.Result.ReceiveTimeout = 5000;
+            peers.Add(t.Result);
+            return t.Result;
+        }
+
+        // Waits (bounded) for the socket threads, running the game's queue meanwhile.
+        static void Until(Func<bool> done, Action frame)
+        {
+            for (int i = 0; i < 500 && !done(); i++)
+            {
+                frame();
+                Thread.Sleep(10);
+            }
+            Assert.True(done(), "timed out");
+        }
+
+        void Pump(Func<bool> done)
+        {
+            Until(done, () => remote.UpdateMessage(0.02f));
+        }
+
+        static byte[] Frame(int main, int sub, byte[] body)
+        {
+            byte[] f = new byte[4 + body.Length];
+            BitConverter.GetBytes(main << 24 | sub << 16 | f.Length).CopyTo(f, 0);
+            body.CopyTo(f, 4);
+            return f;
+        }
+
+        static byte[] Join(params byte[][] parts)
+        {
+            MemoryStream m = new MemoryStream();
+            foreach (byte[] p in parts)
+                m.Write(p, 0, p.Length);
+            return m.ToArray();
+        }
+
+        static byte[] BString(string s)
+        {
+            byte[] b = Encoding.UTF8.GetBytes(s);
+            return Join(BitConverter.GetBytes((ushort)b.Length), b);
+        }
+
+        // The public login's answer (0,13) as PublishLoginRev reads it.
+        static byte[] LoginAnswer(int result, string site, string story)
+        {
+            return Frame(0, 13, Join(BitConverter.GetBytes(result), BitConverter.GetBytes(0), BitConverter.GetBytes(7),
+                BString(site), BString(story), BitConverter.GetBytes(3), BString("http://localhost/res")));
+        }
+
+        static byte[] ReadFrame(Socket peer)
+        {
+            byte[] head = ReadFull(peer, 4);
+            return Join(head, ReadFull(peer, (BitConverter.ToInt32(head, 0) & 0xffff) - 4));
+        }
+
+        static byte[] ReadFull(Socket peer, int n)
+        {
+            byte[] b = new byte[n];
+            for (int got = 0; got < n; )
+            {
+                int r = peer.Receive(b, got, n - got, SocketFlags.None);
+                Assert.True(r > 0, "peer closed");
+                got += r;
+            }
+            return b;
+        }
+
+        static byte[] Copy(byte[] b, int at, int n)
+        {
+            byte[] c = new byte[n];
+            Array.Copy(b, at, c, 0, n);
+            return c;
+        }
+
+        [Fact]
+        public void FramingJoinedSplitEmptyAndCompressedPackets()
+        {
+            List<object> results = Listen(EUILogicEvent.UILogicEvent_NotifyPublicLoginSuccess);
+            remote.ConnectGameServer("127.0.0.1", Port);
+            Socket peer = Accept();
+            peer.NoDelay = true;
+
+            // two packets in one read
+            peer.Send(Join(LoginAnswer(1, "a", "b"), LoginAnswer(2, "c", "d")));
+            Pump(() => results.Count == 2);
+            Assert.Equal(new object[] { 1, 2 }, results);
+
+            // one packet over three reads, the header split too
+            byte[] split = LoginAnswer(3, "站点", "故事");
+            peer.Send(split, 0, 2, SocketFlags.None);
+            Thread.Sleep(50);
+            remote.UpdateMessage(0.02f);
+            peer.Send(split, 2, 7, SocketFlags.None);
+            Thread.Sleep(50);
+            remote.UpdateMessage(0.02f);
+            Assert.Equal(2, results.Count);
+            peer.Send(split, 9, split.Length - 9, SocketFlags.None);
+            Pump(() => results.Count == 3);
+            Assert.Equal("站点", ResourseManager.Instance.UrlZyzz);
+            Assert.Equal("故事", ResourseManager.Instance.UrlStoryline);
+
+            // a packet with no body takes its 4 bytes only
+            peer.Send(Join(Frame(0, 13, new byte[0]), LoginAnswer(4, "e", "f")));
+            Pump(() => results.Count == 4);
+
+            // a batch (0x39,0x00): its body RC4 with the game's key (main not 0), then zlib; inner packets plain
+            MemoryStream packed = new MemoryStream();
+            using (ZLibStream z = new ZLibStream(packed, CompressionLevel.Optimal, true))
+            {
+                byte[] inner = Join(LoginAnswer(5, "g", "h"), LoginAnswer(6, "i", "j"));
+                z.Write(inner, 0, inner.Length);
+            }
+            peer.Send(Frame(0x39, 0, RC4Crypt.RC4.EncryptEx(packed.ToArray())));
+            Pump(() => results.Count == 6);
+            Assert.Equal(new object[] { 1, 2, 3, 4, 5, 6 }, results);
+            Assert.Equal("i", ResourseManager.Instance.UrlZyzz);
+        }
+
+        [Fact]
+        public void ConnectionEventsTimeOutDisconnectAndSendWithoutSocket()
+        {
+            List<object> timeOuts = Listen(EUILogicEvent.LogicEvent_TimeOut);
+            List<object> connected = Listen(EUILogicEvent.UILogicEvent_ConnectGameSuccess);
+            List<object> disconnects = Listen(EUILogicEvent.LogicEvent_Disconnect);
+
+            // refused connect
+            TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
+            closed.Start();
+            int closedPort = ((IPEndPoint)closed.LocalEndpoint).Port;
+            closed.Stop();
+            remote.ConnectGameServer("127.0.0.1", closedPort);
+            Pump(() => timeOuts.Count == 1);
+            Assert.Empty(connected);
+            remote.CloseSockets(0);
+            remote.UpdateMessage(0f);
+            disconnects.Clear();
+
+            // the peer closes: disconnect raised, the socket disposed
+            remote.ConnectGameServer("127.0.0.1", Port);
+            Socket peer = Accept();
+            Pump(() => connected.Count == 1);
+            peer.Close();
+            Pump(() => disconnects.Count == 1);
+            Assert.Equal(SocketManagerType.GAME_SOCKET, disconnects[0]);
+            Assert.Null(remote.gameSocket);
+
+            // no socket: a send is a disconnect, but for (1,1)
+            remote.SendMessage(new BaseStructSend(1, 1));
+            Assert.Single(disconnects);
+            remote.SendMessage(new BaseStructSend(2, 3));
+            Assert.Equal(2, disconnects.Count);
+            Assert.Single(timeOuts);
+        }
+
+    }
+}

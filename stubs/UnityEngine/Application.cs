@@ -39,14 +39,19 @@ namespace UnityEngine
             get { throw new NotImplementedException("[engine]"); }
         }
 
+        // The host gets the request (PlayerLoop.LevelRequested); the scene's objects go at the end of the frame.
         public static AsyncOperation LoadLevelAsync(string levelName)
         {
-            throw new NotImplementedException("[engine]");
+            PlayerLoop.LoadLevel(levelName);
+            AsyncOperation operation = new AsyncOperation();
+            operation.isDone = true;
+            return operation;
         }
 
         public static void LoadLevel(int index)
         {
-            throw new NotImplementedException("[engine]");
+            loadedLevel = index;
+            PlayerLoop.LoadLevel(index.ToString());
         }
 
         public static void OpenURL(string url)

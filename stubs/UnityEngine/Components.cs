@@ -1,8 +1,10 @@
 // Stand-in for Unity's component classes (UnityEngine.Component, Behaviour, MonoBehaviour,
 // Transform, Animation, AnimationState, AudioSource): they hold the values set; no rendering, no sound.
+// MonoBehaviour's coroutines run in the player loop (PlayerLoop.cs).
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -51,24 +53,37 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
+        // The player loop's marks: Awake has run; Start has run.
+        internal bool awoken;
+        internal bool started;
+
+        // Runs the routine to its first yield now, then on from frame to frame.
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            throw new NotImplementedException("[engine]");
+            return PlayerLoop.StartCoroutine(this, routine, null);
         }
 
+        // Starts this behaviour's IEnumerator method of that name (private too).
         public Coroutine StartCoroutine(string methodName)
         {
-            throw new NotImplementedException("[engine]");
+            MethodInfo method = PlayerLoop.FindMethod(GetType(), methodName);
+            if (method == null || method.GetParameters().Length != 0)
+            {
+                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+                return null;
+            }
+            return PlayerLoop.StartCoroutine(this, (IEnumerator)method.Invoke(this, null), methodName);
         }
 
+        // Stops the coroutines started by that name only.
         public void StopCoroutine(string methodName)
         {
-            throw new NotImplementedException("[engine]");
+            PlayerLoop.StopCoroutines(this, methodName, false);
         }
 
         public void StopAllCoroutines()
         {
-            throw new NotImplementedException("[engine]");
+            PlayerLoop.StopCoroutines(this, null, true);
         }
     }
 
@@ -77,7 +92,7 @@ namespace UnityEngine
     public class Transform : Component
     {
         private Transform mParent;
-        private List<Transform> mChildren = new List<Transform>();
+        internal List<Transform> children = new List<Transform>();
         private Vector3 mLocalScale = new Vector3(1f, 1f, 1f);
         private Quaternion mLocalRotation = Quaternion.identity;
 
@@ -132,12 +147,12 @@ namespace UnityEngine
                 Vector3 world = position;
                 if ((object)mParent != null)
                 {
-                    mParent.mChildren.Remove(this);
+                    mParent.children.Remove(this);
                 }
                 mParent = value;
                 if ((object)value != null)
                 {
-                    value.mChildren.Add(this);
+                    value.children.Add(this);
                 }
                 position = world;
             }
@@ -154,7 +169,7 @@ namespace UnityEngine
                     continue;
                 }
                 Transform next = null;
-                foreach (Transform child in current.mChildren)
+                foreach (Transform child in current.children)
                 {
                     if (child.name == part)
                     {

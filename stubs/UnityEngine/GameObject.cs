@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.GameObject: a named object holding its Transform and its
-// components in a list, with active flag, layer and tag.
+// components in a list, with active flag, layer and tag; the player loop keeps the live ones.
 using System;
 using System.Collections.Generic;
 
@@ -9,15 +9,19 @@ namespace UnityEngine
     {
         // The components in the order added; the Transform is the first.
         internal List<Component> components = new List<Component>();
+        private bool mActive = true;
+
+        // Set by DontDestroyOnLoad.
+        internal bool keepOnLoad;
 
         public GameObject(string name)
         {
             this.name = name;
-            activeSelf = true;
             tag = "Untagged";
             transform = new Transform();
             transform.gameObject = this;
             components.Add(transform);
+            PlayerLoop.objects.Add(this);
         }
 
         public GameObject gameObject
@@ -27,23 +31,53 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
 
-        public bool activeSelf { get; private set; }
+        public bool activeSelf
+        {
+            get { return mActive; }
+        }
+
+        internal bool activeInHierarchy
+        {
+            get
+            {
+                Transform parent = transform.parent;
+                return mActive && ((object)parent == null || parent.gameObject.activeInHierarchy);
+            }
+        }
 
         public int layer { get; set; }
 
         public string tag { get; set; }
 
+        // Awake (then OnEnable) runs at once when the GameObject is active, else when it becomes so.
         public Component AddComponent(Type componentType)
         {
-            Component component = (Component)Activator.CreateInstance(componentType, true);
-            component.gameObject = this;
-            components.Add(component);
+            Component component = Attach(componentType);
+            MonoBehaviour behaviour = component as MonoBehaviour;
+            if ((object)behaviour != null && activeInHierarchy)
+            {
+                PlayerLoop.Wake(behaviour);
+            }
             return component;
         }
 
         public T AddComponent<T>() where T : Component
         {
             return (T)AddComponent(typeof(T));
+        }
+
+        // A new component (non-public constructors too), without its messages.
+        internal Component Attach(Type componentType)
+        {
+            Component component = (Component)Activator.CreateInstance(componentType, true);
+            component.gameObject = this;
+            components.Add(component);
+            MonoBehaviour behaviour = component as MonoBehaviour;
+            if ((object)behaviour != null)
+            {
+                PlayerLoop.behaviours.Add(behaviour);
+            }
+            return component;
         }
 
         public T GetComponent<T>() where T : Component
@@ -59,19 +93,52 @@ namespace UnityEngine
             return null;
         }
 
+        // The first active GameObject of that name, or null.
         public static GameObject Find(string name)
         {
-            throw new NotImplementedException("[engine]");
+            foreach (GameObject go in PlayerLoop.objects)
+            {
+                if (go.name == name && go.activeInHierarchy)
+                {
+                    return go;
+                }
+            }
+            return null;
         }
 
+        // Calls the method by name on every MonoBehaviour of an active GameObject.
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
-            throw new NotImplementedException("[engine]");
+            bool received = false;
+            if (activeInHierarchy)
+            {
+                foreach (Component component in components.ToArray())
+                {
+                    MonoBehaviour behaviour = component as MonoBehaviour;
+                    if ((object)behaviour != null && PlayerLoop.Send(behaviour, methodName, value))
+                    {
+                        received = true;
+                    }
+                }
+            }
+            if (!received && options != SendMessageOptions.DontRequireReceiver)
+            {
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+            }
         }
 
         public void SetActive(bool value)
         {
-            activeSelf = value;
+            if (mActive == value)
+            {
+                return;
+            }
+            bool was = activeInHierarchy;
+            mActive = value;
+            if (was != activeInHierarchy)
+            {
+                PlayerLoop.SetActive(this, value);
+            }
         }
     }
 }

@@ -28,5 +28,8 @@ namespace UnityEngine
         internal AsyncOperation()
         {
         }
+
+        // A coroutine that yields the operation resumes once this is set.
+        internal bool isDone { get; set; }
     }
 }

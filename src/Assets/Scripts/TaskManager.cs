@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using UnityEngine;
 
@@ -12,24 +11,67 @@ public class TaskManager : MonoBehaviour
         public delegate void FinishedHandler(bool manual);
         public event FinishedHandler Finished;
 
+        IEnumerator coroutine;
+        bool running;
+        bool stopped;
+        //第几次启动,停止后再启动时旧的协程不再推进
+        int runs;
+
         public TaskState(IEnumerator c)
         {
-            throw new NotImplementedException("[engine]");
+            coroutine = c;
         }
 
         public void Start()
         {
-            throw new NotImplementedException("[engine]");
+            if (running)
+            {
+                return;
+            }
+            running = true;
+            stopped = false;
+            runs++;
+            singleton.StartCoroutine(CallWrapper(runs));
         }
 
         public void Stop()
         {
-            throw new NotImplementedException("[engine]");
+            stopped = true;
+            running = false;
+        }
+
+        IEnumerator CallWrapper(int run)
+        {
+            yield return null;
+            while (running && run == runs)
+            {
+                if (coroutine.MoveNext())
+                {
+                    yield return coroutine.Current;
+                }
+                else
+                {
+                    running = false;
+                }
+            }
+
+            FinishedHandler handler = Finished;
+            if (handler != null)
+            {
+                handler(stopped || run != runs);
+            }
         }
     }
 
+    static TaskManager singleton;
+
     public static TaskState CreateTask(IEnumerator coroutine)
     {
-        throw new NotImplementedException("[engine]");
+        if (singleton == null)
+        {
+            GameObject go = new GameObject("TaskManager");
+            singleton = go.AddComponent<TaskManager>();
+        }
+        return new TaskState(coroutine);
     }
 }

@@ -1,6 +1,9 @@
 // Stand-in for Unity's player services (UnityEngine.Application, RuntimePlatform, PlayerPrefs,
-// Screen, SleepTimeout, Time, Debug): the desktop editor's answers; Debug writes to the console.
+// Screen, SleepTimeout, Time, Debug): the desktop editor's answers, its folders taken from the settings;
+// PlayerPrefs kept in a file; Debug writes to the console.
 using System;
+using System.Collections.Generic;
+using System.IO;
 
 namespace UnityEngine
 {
@@ -24,19 +27,63 @@ namespace UnityEngine
 
         public static int loadedLevel { get; internal set; }
 
+        private static string sFoundDataPath;
+
+        // UNITY_DATA_PATH, else the tree's src/Assets found above the current folder or the assembly's folder.
         public static string dataPath
         {
-            get { throw new NotImplementedException("[engine]"); }
+            get
+            {
+                string path = Environment.GetEnvironmentVariable("UNITY_DATA_PATH");
+                if (string.IsNullOrEmpty(path))
+                {
+                    if (sFoundDataPath == null)
+                    {
+                        sFoundDataPath = FindAssets(Directory.GetCurrentDirectory())
+                            ?? FindAssets(Path.GetDirectoryName(typeof(Application).Assembly.Location));
+                    }
+                    path = sFoundDataPath;
+                    if (path == null)
+                    {
+                        throw new DirectoryNotFoundException("src/Assets not found above the current folder; set UNITY_DATA_PATH");
+                    }
+                }
+                return Path.GetFullPath(path).Replace('\\', '/');
+            }
         }
 
+        private static string FindAssets(string folder)
+        {
+            for (DirectoryInfo dir = new DirectoryInfo(folder); dir != null; dir = dir.Parent)
+            {
+                string assets = Path.Combine(dir.FullName, "src", "Assets");
+                if (Directory.Exists(assets))
+                {
+                    return assets;
+                }
+            }
+            return null;
+        }
+
+        // UNITY_PERSISTENT_DATA_PATH, read at every call, else <temp>/persistent; the folder is created.
         public static string persistentDataPath
         {
-            get { throw new NotImplementedException("[engine]"); }
+            get
+            {
+                string path = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+                if (string.IsNullOrEmpty(path))
+                {
+                    path = Path.Combine(Path.GetTempPath(), "persistent");
+                }
+                path = Path.GetFullPath(path).Replace('\\', '/');
+                Directory.CreateDirectory(path);
+                return path;
+            }
         }
 
         public static string streamingAssetsPath
         {
-            get { throw new NotImplementedException("[engine]"); }
+            get { return dataPath + "/StreamingAssets"; }
         }
 
         public static AsyncOperation LoadLevelAsync(string levelName)
@@ -60,36 +107,100 @@ namespace UnityEngine
         }
     }
 
+    // The keys live in persistentDataPath/PlayerPrefs.txt, one "int|string key value" a line (key and
+    // value escaped as in URIs); the file is written on each Set and read again when the folder changes.
     public sealed class PlayerPrefs
     {
+        private const string FileName = "PlayerPrefs.txt";
+
+        private static Dictionary<string, object> sValues = new Dictionary<string, object>();
+        private static string sFolder;
+
+        private static Dictionary<string, object> Values()
+        {
+            string folder = Application.persistentDataPath;
+            if (folder != sFolder)
+            {
+                sValues = new Dictionary<string, object>();
+                sFolder = folder;
+                string file = Path.Combine(folder, FileName);
+                if (File.Exists(file))
+                {
+                    foreach (string line in File.ReadAllLines(file))
+                    {
+                        string[] parts = line.Split(' ');
+                        if (parts.Length != 3)
+                        {
+                            continue;
+                        }
+                        string key = Uri.UnescapeDataString(parts[1]);
+                        string value = Uri.UnescapeDataString(parts[2]);
+                        if (parts[0] == "int")
+                        {
+                            sValues[key] = int.Parse(value);
+                        }
+                        else
+                        {
+                            sValues[key] = value;
+                        }
+                    }
+                }
+            }
+            return sValues;
+        }
+
+        private static void Set(string key, object value)
+        {
+            Dictionary<string, object> values = Values();
+            values[key] = value;
+            List<string> lines = new List<string>();
+            foreach (KeyValuePair<string, object> pair in values)
+            {
+                lines.Add((pair.Value is int ? "int " : "string ") + Uri.EscapeDataString(pair.Key) + " "
+                    + Uri.EscapeDataString(pair.Value.ToString()));
+            }
+            File.WriteAllLines(Path.Combine(sFolder, FileName), lines);
+        }
+
         public static bool HasKey(string key)
         {
-            throw new NotImplementedException("[engine]");
+            return Values().ContainsKey(key);
         }
 
         public static int GetInt(string key)
         {
-            throw new NotImplementedException("[engine]");
+            return GetInt(key, 0);
         }
 
+        // A key missing or holding a string gives the default, as in Unity.
         public static int GetInt(string key, int defaultValue)
         {
-            throw new NotImplementedException("[engine]");
+            object value;
+            if (Values().TryGetValue(key, out value) && value is int)
+            {
+                return (int)value;
+            }
+            return defaultValue;
         }
 
         public static string GetString(string key)
         {
-            throw new NotImplementedException("[engine]");
+            object value;
+            if (Values().TryGetValue(key, out value) && value is string)
+            {
+                return (string)value;
+            }
+            return "";
         }
 
         public static void SetInt(string key, int value)
         {
-            throw new NotImplementedException("[engine]");
+            Set(key, value);
         }
 
         public static void SetString(string key, string value)
         {
-            throw new NotImplementedException("[engine]");
+            Set(key, value);
         }
     }
 

@@ -28,5 +28,7 @@ namespace UnityEngine
         internal AsyncOperation()
         {
         }
+
+        public bool isDone { get; internal set; }
     }
 }

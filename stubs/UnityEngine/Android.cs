@@ -1,6 +1,9 @@
 // Stand-in for Unity's Android bridge (UnityEngine.AndroidJavaObject, AndroidJavaClass): there is
-// no Java VM, so a static call is printed.
+// no Java VM, so a static call is printed, and one with a result answers from AndroidJavaClass.txt
+// beside this assembly ("class.method=value" lines), else the type's default.
 using System;
+using System.Globalization;
+using System.IO;
 
 namespace UnityEngine
 {
@@ -20,7 +23,19 @@ namespace UnityEngine
 
         public ReturnType CallStatic<ReturnType>(string methodName, params object[] args)
         {
-            throw new NotImplementedException("[engine]");
+            string file = Path.Combine(Path.GetDirectoryName(typeof(AndroidJavaObject).Assembly.Location), "AndroidJavaClass.txt");
+            if (File.Exists(file))
+            {
+                string key = className + "." + methodName + "=";
+                foreach (string line in File.ReadAllLines(file))
+                {
+                    if (line.StartsWith(key))
+                    {
+                        return (ReturnType)Convert.ChangeType(line.Substring(key.Length), typeof(ReturnType), CultureInfo.InvariantCulture);
+                    }
+                }
+            }
+            return default(ReturnType);
         }
 
         public void Dispose()

@@ -141,6 +141,56 @@ namespace Game.Tests
             return b;
         }
 
+        [Fact]
+        public void LoginSceneLogsInAtThePublicServerAndClosesTheSocket()
+        {
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "nettest-" + Guid.NewGuid().ToString("N")));
+            ServerInfoManager servers = ServerInfoManager.GetInstance();
+            servers.PhpRetIp = "127.0.0.1";
+            servers.PhpRetPort = Port.ToString();
+            List<string> levels = new List<string>();
+            Action<string> onLevel = l => levels.Add(l);
+            PlayerLoop.LevelRequested += onLevel;
+            List<object> success = Listen(EUILogicEvent.UILogicEvent_NotifyPublicLoginSuccess);
+            ThirdPtfMgr.Instance = null;
+            GameObject sdk = new GameObject("ThirdPtfMgr");
+            GameObject panel = new GameObject("LoginPanel");
+            try
+            {
+                sdk.AddComponent<ThirdPtfMgr>();
+                sdk.AddComponent<ThirdPtfCallBack_Android>();
+                panel.AddComponent<LoginPanel>();
+                Action frame = () => PlayerLoop.Step(0.02f);
+
+                frame();
+                Socket peer = Accept();
+                Until(() => peer.Available >= 10, frame);
+                byte[] request = ReadFrame(peer);
+                Assert.Equal(new byte[] { 10, 0, 13, 0 }, Copy(request, 0, 4));
+                Assert.Equal(ResourseManager.ANDROID_CHANNEL, BitConverter.ToInt32(request, 4));
+                Assert.Equal(new byte[] { 0, 0 }, Copy(request, 8, 2));
+
+                peer.Send(LoginAnswer(0, "http://localhost/site", "http://localhost/story"));
+                Until(() => success.Count > 0, frame);
+                Assert.Equal(new object[] { 0 }, success);
+                Assert.Equal("http://localhost/site", ResourseManager.Instance.UrlZyzz);
+                Assert.Equal("http://localhost/story", ResourseManager.Instance.UrlStoryline);
+                Assert.Null(remote.publishSocket);
+                Assert.Equal(0, peer.Receive(new byte[1]));
+                Assert.Equal(new[] { "Story" }, levels);
+            }
+            finally
+            {
+                PlayerLoop.LevelRequested -= onLevel;
+                UnityEngine.Object.DestroyImmediate(sdk);
+                UnityEngine.Object.DestroyImmediate(panel);
+                ThirdPtfMgr.Instance = null;
+                DropSceneListeners();
+                servers.PhpRetIp = string.Empty;
+                servers.PhpRetPort = string.Empty;
+            }
+        }
+
         static byte[] Copy(byte[] b, int at, int n)
         {
             byte[] c = new byte[n];
@@ -228,5 +278,89 @@ namespace Game.Tests
             Assert.Single(timeOuts);
         }
 
+        [Fact]
+        public void SentPacketsAreOneFramePlainForPublicAndRc4Otherwise()
+        {
+            ServerInfoManager servers = ServerInfoManager.GetInstance();
+            ServerInfo pub;
+            Assert.True(servers.GetServerInfo("Public", out pub));
+            Assert.Equal("127.0.0.1", pub.Ip);
+            if (servers.GetPublisGate() == null)
+                servers.AddGate(pub.Ip, pub.Port);
+            servers.PhpRetIp = "127.0.0.1";
+            servers.PhpRetPort = Port.ToString();
+            try
+            {
+                remote.ConnectPublishServer();
+            }
+            finally
+            {
+                servers.PhpRetIp = string.Empty;
+                servers.PhpRetPort = string.Empty;
+            }
+            Socket peer = Accept();
+            Pump(() => remote.publishSocket.Isconnected());
+
+            BaseStructSend pubSend = new BaseStructSend(0, 20);
+            pubSend.WriteInt(0x01020304);
+            pubSend.WriteByte(9);
+            remote.SendMessage(pubSend);
+            Assert.Equal(new byte[] { 9, 0, 20, 0, 4, 3, 2, 1, 9 }, ReadFrame(peer));
+            Assert.Equal(9, pubSend.mPakLen);
+
+            BaseStructSend mainSend = new BaseStructSend(1, 5);
+            mainSend.WriteInt(0x01020304);
+            remote.SendMessage(mainSend);
+            byte[] frame = ReadFrame(peer);
+            Assert.Equal(new byte[] { 8, 0, 5, 1 }, Copy(frame, 0, 4));
+            Assert.NotEqual(new byte[] { 4, 3, 2, 1 }, Copy(frame, 4, 4));
+            Assert.Equal(new byte[] { 4, 3, 2, 1 }, RC4Crypt.RC4.DecryptEx(Copy(frame, 4, 4)));
+            // RC4 itself: the classic vector (key "Key", "Plaintext")
+            Assert.Equal(new byte[] { 0xBB, 0xF3, 0x16, 0xE8, 0xD9, 0x40, 0xAF, 0x0A, 0xD3 },
+                RC4Crypt.RC4.EncryptEx(Encoding.ASCII.GetBytes("Plaintext"), "Key"));
+        }
+
+        [Fact]
+        public void PacketStatisticsCountPerCommandAndInTotal()
+        {
+            string dataPath = Environment.GetEnvironmentVariable("UNITY_DATA_PATH");
+            string folder = Path.Combine(Path.GetTempPath(), "nettest-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            List<object> results = Listen(EUILogicEvent.UILogicEvent_NotifyPublicLoginSuccess);
+            try
+            {
+                Environment.SetEnvironmentVariable("UNITY_DATA_PATH", folder);
+                ServerPackInfo.GetInstance().Dispose();
+                Directory.Delete(Path.Combine(folder, "Log"), true);
+                remote.needSavePack = true;
+
+                remote.ConnectGameServer("127.0.0.1", Port);
+                Socket peer = Accept();
+                peer.Send(Join(Frame(0, 20, new byte[8]), Frame(0, 21, new byte[0]), Frame(0, 20, new byte[8]), LoginAnswer(0, "a", "b")));
+                Pump(() => results.Count == 1);
+                for (int i = 0; i < 2; i++)
+                {
+                    BaseStructSend send = new BaseStructSend(1, 7);
+                    send.WriteInt(i);
+                    remote.SendMessage(send);
+                }
+                ReadFrame(peer);
+                ReadFrame(peer);
+
+                ServerPackInfo.GetInstance().Dispose();
+                string log = File.ReadAllText(Directory.GetFiles(Path.Combine(folder, "Log"))[0]);
+                Assert.Contains("5秒内收包：0-20，共收了2次,24个字节", log);
+                Assert.Contains("5秒内收包：0-21，共收了1次,4个字节", log);
+                Assert.Contains("5秒内的收包量=4\n", log);
+                Assert.Contains("5秒内发包：1,7，共发了2次,16个字节", log);
+                Assert.Contains("5秒内的发包数量=2\n", log);
+            }
+            finally
+            {
+                remote.needSavePack = false;
+                Environment.SetEnvironmentVariable("UNITY_DATA_PATH", dataPath);
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }

@@ -141,10 +141,18 @@ namespace Game.Tests
             return b;
         }
 
+        static byte[] Copy(byte[] b, int at, int n)
+        {
+            byte[] c = new byte[n];
+            Array.Copy(b, at, c, 0, n);
+            return c;
+        }
+
         [Fact]
         public void LoginSceneLogsInAtThePublicServerAndClosesTheSocket()
         {
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "nettest-" + Guid.NewGuid().ToString("N")));
+            string persistent = Path.Combine(Path.GetTempPath(), "nettest-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", persistent);
             ServerInfoManager servers = ServerInfoManager.GetInstance();
             servers.PhpRetIp = "127.0.0.1";
             servers.PhpRetPort = Port.ToString();
@@ -185,17 +193,13 @@ namespace Game.Tests
                 UnityEngine.Object.DestroyImmediate(sdk);
                 UnityEngine.Object.DestroyImmediate(panel);
                 ThirdPtfMgr.Instance = null;
+                LoginMgr.Instance.IsLogin = false;
                 DropSceneListeners();
                 servers.PhpRetIp = string.Empty;
                 servers.PhpRetPort = string.Empty;
+                if (Directory.Exists(persistent))
+                    Directory.Delete(persistent, true);
             }
-        }
-
-        static byte[] Copy(byte[] b, int at, int n)
-        {
-            byte[] c = new byte[n];
-            Array.Copy(b, at, c, 0, n);
-            return c;
         }
 
         [Fact]

@@ -1,7 +1,6 @@
 // Stand-in for Unity's component classes (UnityEngine.Component, Behaviour, MonoBehaviour,
 // Transform, Animation, AnimationState, AudioSource): they hold the values set; no rendering, no sound.
 // MonoBehaviour's coroutines run in the player loop (PlayerLoop.cs).
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
@@ -66,8 +65,8 @@ namespace UnityEngine
         // Starts this behaviour's IEnumerator method of that name (private too).
         public Coroutine StartCoroutine(string methodName)
         {
-            MethodInfo method = PlayerLoop.FindMethod(GetType(), methodName);
-            if (method == null || method.GetParameters().Length != 0)
+            MethodInfo method = PlayerLoop.FindMethod(GetType(), methodName, 0);
+            if (method == null)
             {
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
                 return null;

@@ -69,6 +69,10 @@ namespace UnityEngine
         // A new component (non-public constructors too), without its messages.
         internal Component Attach(Type componentType)
         {
+            if (destroyed)
+            {
+                throw new InvalidOperationException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
+            }
             Component component = (Component)Activator.CreateInstance(componentType, true);
             component.gameObject = this;
             components.Add(component);
@@ -115,7 +119,7 @@ namespace UnityEngine
                 foreach (Component component in components.ToArray())
                 {
                     MonoBehaviour behaviour = component as MonoBehaviour;
-                    if ((object)behaviour != null && PlayerLoop.Send(behaviour, methodName, value))
+                    if ((object)behaviour != null && PlayerLoop.Send(behaviour, methodName, value, 1))
                     {
                         received = true;
                     }

@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.Object: the base of every engine object, with a name and
-// Unity's null semantics (a destroyed object compares equal to null and converts to false).
+// Unity's null semantics (a destroyed object compares equal to null and converts to false);
+// Instantiate copies, Destroy goes through the player loop (PlayerLoop.cs).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -94,7 +95,7 @@ namespace UnityEngine
             return copy;
         }
 
-        // The fields a component serializes (not the engine's own bookkeeping, not delegates).
+        // The component's fields, but the engine's own bookkeeping and delegates (Unity does not serialize them).
         private static void CopyFields(Object from, Object to, Dictionary<Object, Object> copies)
         {
             for (Type t = from.GetType(); t != typeof(Component); t = t.BaseType)
@@ -105,7 +106,7 @@ namespace UnityEngine
                 }
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (field.IsNotSerialized || typeof(Delegate).IsAssignableFrom(field.FieldType))
+                    if (typeof(Delegate).IsAssignableFrom(field.FieldType))
                     {
                         continue;
                     }

@@ -37,14 +37,14 @@ namespace UnityEngine
                 if (!b.started && Runs(b))
                 {
                     b.started = true;
-                    Send(b, "Start", null);
+                    Send(b, "Start");
                 }
             }
             foreach (MonoBehaviour b in live)
             {
                 if (b.started && Runs(b))
                 {
-                    Send(b, "Update", null);
+                    Send(b, "Update");
                 }
             }
             foreach (Routine r in sRoutines.ToArray())
@@ -59,7 +59,7 @@ namespace UnityEngine
             {
                 if (b.started && Runs(b))
                 {
-                    Send(b, "LateUpdate", null);
+                    Send(b, "LateUpdate");
                 }
             }
 
@@ -87,11 +87,18 @@ namespace UnityEngine
             return !b.destroyed && b.enabled && b.gameObject.activeInHierarchy;
         }
 
-        // Calls the message by name on the most-derived class or a base class, private or not;
-        // false when the behaviour has no such method. An IEnumerator result runs as a coroutine.
-        internal static bool Send(MonoBehaviour b, string name, object value)
+        // The engine's own messages take no argument.
+        private static void Send(MonoBehaviour b, string name)
         {
-            MethodInfo method = FindMethod(b.GetType(), name);
+            Send(b, name, null, 0);
+        }
+
+        // Calls the message by name on the most-derived class or a base class, private or not, with the
+        // value when it takes one; false when the behaviour has no such method. An IEnumerator result
+        // runs as a coroutine.
+        internal static bool Send(MonoBehaviour b, string name, object value, int maxArgs)
+        {
+            MethodInfo method = FindMethod(b.GetType(), name, maxArgs);
             if (method == null)
             {
                 return false;
@@ -112,9 +119,9 @@ namespace UnityEngine
             return true;
         }
 
-        internal static MethodInfo FindMethod(Type type, string name)
+        internal static MethodInfo FindMethod(Type type, string name, int maxArgs)
         {
-            KeyValuePair<Type, string> key = new KeyValuePair<Type, string>(type, name);
+            KeyValuePair<Type, string> key = new KeyValuePair<Type, string>(type, name + "/" + maxArgs);
             MethodInfo found;
             if (sMessages.TryGetValue(key, out found))
             {
@@ -124,7 +131,7 @@ namespace UnityEngine
             {
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (m.Name == name && m.GetParameters().Length <= 1)
+                    if (m.Name == name && m.GetParameters().Length <= maxArgs)
                     {
                         found = m;
                         break;
@@ -141,11 +148,11 @@ namespace UnityEngine
             if (!b.awoken)
             {
                 b.awoken = true;
-                Send(b, "Awake", null);
+                Send(b, "Awake");
             }
             if (b.enabled && !b.destroyed)
             {
-                Send(b, "OnEnable", null);
+                Send(b, "OnEnable");
             }
         }
 
@@ -330,7 +337,7 @@ namespace UnityEngine
                 behaviours.Remove(b);
                 if (b.awoken)
                 {
-                    Send(b, "OnDestroy", null);
+                    Send(b, "OnDestroy");
                 }
             }
             c.destroyed = true;

@@ -30,6 +30,6 @@ namespace UnityEngine
         }
 
         // A coroutine that yields the operation resumes once this is set.
-        internal bool isDone { get; set; }
+        public bool isDone { get; internal set; }
     }
 }

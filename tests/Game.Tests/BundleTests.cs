@@ -111,6 +111,7 @@ namespace Game.Tests
             string outDir = Path.Combine(mDir, "Out") + "/";
             mgr.DirAbResOut = outDir;
             Frames(() => dep.inOk);
+            Assert.Equal(3, dep.CurUpdateListVer);
             Assert.Equal(3, dep.GetResVer("Model/B"));
             Assert.True(dep.NeedUseOutRes("Model/B"));
             Assert.Equal(0, dep.GetResVer("Model/C"));

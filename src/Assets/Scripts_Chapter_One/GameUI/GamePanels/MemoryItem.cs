@@ -61,7 +61,7 @@ internal class MemoryItem : Assets.Scripts_Chapter_One.GameUI.GameCorePanel.Dyna
         MemoryData mData = MemoryConfigManager.Instance.AddCurMemory(textStr);
         mData.height=SetItemInfo(mData);
         m_Data.height = mData.height; 
-        MemoryConfigManager.Instance.AddMemoryToList(mData,index);
+        MemoryConfigManager.Instance.AddMemoryToList(mData,index + 1);
 
         SaveLoadPanel.Instance.UpdateRecord();
        

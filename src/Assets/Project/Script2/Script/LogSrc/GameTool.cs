@@ -542,7 +542,7 @@ public class GameTool
                 continue;
             }
             desPath = destination + '/' + files[i].Name;
-            files[i].CopyTo(desPath);
+            files[i].CopyTo(desPath, true);
         }
     }
     /// <summary>

@@ -83,7 +83,7 @@ namespace Assets.Scripts_Chapter_One.Data.Info.Info
 				return;
 			}
 
-			if (index >= m_MemoryMgr.ListMemoryConfig.Count) {
+			if (index > m_MemoryMgr.ListMemoryConfig.Count) {
 				AddMemoryToList(data);
 			} else {
 				index = index == 0?1:index;

@@ -1,10 +1,12 @@
-using System;
+using UnityEngine;
 
 /// <summary>
 /// 本地通知
 /// </summary>
 public static class SysServer
 {
+    static AndroidJavaClass klass = new AndroidJavaClass("com.dw.Unity.SysMgr");
+
     public enum RepeatType
     {
         RepeatType_None,
@@ -14,11 +16,11 @@ public static class SysServer
 
     public static void SetLocalNotification(string message, int hour, int minute, int second, RepeatType repeatType)
     {
-        throw new NotImplementedException("[sdk]");
+        klass.CallStatic("SetLocalNotification", message, hour, minute, second, (int)repeatType);
     }
 
     public static void CancelAllLocalNotifications()
     {
-        throw new NotImplementedException("[sdk]");
+        klass.CallStatic("CancelAllLocalNotifications");
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's Android bridge (UnityEngine.AndroidJavaObject, AndroidJavaClass): there is
-// no Java VM, so a static call is printed, and one with a result answers from AndroidJavaClass.txt
+// no Java VM, so a static call is printed, and one with a result also answers from AndroidJavaClass.txt
 // beside this assembly ("class.method=value" lines), else the type's default.
 using System;
 using System.Globalization;
@@ -23,6 +23,7 @@ namespace UnityEngine
 
         public ReturnType CallStatic<ReturnType>(string methodName, params object[] args)
         {
+            CallStatic(methodName, args);
             string file = Path.Combine(Path.GetDirectoryName(typeof(AndroidJavaObject).Assembly.Location), "AndroidJavaClass.txt");
             if (File.Exists(file))
             {

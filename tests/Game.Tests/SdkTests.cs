@@ -106,8 +106,8 @@ namespace Game.Tests
             {
                 Console.SetOut(stdout);
             }
-            // ThirdPtfMgr logs the kept answer before asking: -1 (none yet) only on the first call.
-            Assert.Single(Array.FindAll(log.ToString().Split('\n'), delegate(string line) { return line.Trim() == "GetChannelType -1"; }));
+            // The SDK stand-in prints each call it gets.
+            Assert.Single(Array.FindAll(log.ToString().Split('\n'), delegate(string line) { return line.StartsWith("AndroidJavaClass com.channel.sdk.ThirdPtf.GetChannelType("); }));
         }
 
         [Fact]

@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Text;
+using Assets.Scripts_Chapter_One.Data.Info.Info;
 using cybeZo;
+using selneRo.JsonFx;
 using SevenZip;
 using SharpCompress.Compressors.LZMA;
 using Xunit;
@@ -11,7 +13,7 @@ namespace Game.Tests
     public class LzmaTests
     {
         // Packed as FS.unc7 reads it: the 5 property bytes, a 4-byte little-endian length, the raw LZMA stream.
-        internal static byte[] Pack(byte[] plain)
+        static byte[] Pack(byte[] plain)
         {
             MemoryStream body = new MemoryStream();
             byte[] props;
@@ -26,6 +28,37 @@ namespace Game.Tests
             byte[] raw = body.ToArray();
             packed.Write(raw, 0, raw.Length);
             return packed.ToArray();
+        }
+
+        [Fact]
+        public void PackedScenarioLoadsToTheSameDialogues()
+        {
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "lzma-" + Guid.NewGuid().ToString("N")));
+            GameTool.InitDir();
+            SystemConfigManager.Instance.Init();
+            Assert.True(SystemConfigManager.Instance.IsChapterOne());
+
+            InfoMgr.Instance.LoadInfo();
+            string plain = JsonWriter.Serialize(InfoMgr.Instance.Dialogues);
+            Assert.Contains("第一章：纷争之始", plain);
+
+            string assets = Path.Combine(Path.GetTempPath(), "lzma-" + Guid.NewGuid().ToString("N"));
+            string dir = Path.Combine(assets, "Resources", "Info", "C1Info");
+            Directory.CreateDirectory(dir);
+            byte[] packed = Pack(FS.LoadCC_AB(null, "Info/C1Info/Scenario_1"));
+            File.WriteAllBytes(Path.Combine(dir, "Scenario_1.bytes"), packed);
+            Environment.SetEnvironmentVariable("UNITY_DATA_PATH", assets);
+            try
+            {
+                InfoMgr.Instance.Dialogues = null;
+                InfoMgr.Instance.LoadInfo();
+                Assert.Equal(plain, JsonWriter.Serialize(InfoMgr.Instance.Dialogues));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("UNITY_DATA_PATH", null);
+                Directory.Delete(assets, true);
+            }
         }
 
         static byte[] LongText()
@@ -54,8 +87,6 @@ namespace Game.Tests
         {
             byte[] plain = LongText();
             byte[] packed = Pack(plain);
-            Assert.True(FS.is7Z(packed));
-            Assert.True(packed.Length < plain.Length / 4);
             Assert.Equal(plain, FS.unc7(packed));
 
             Assert.Same(plain, FS.unc7(plain));

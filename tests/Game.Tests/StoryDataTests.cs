@@ -197,6 +197,12 @@ namespace Game.Tests
             DynamicDialogBoxManager.Instance.InitData(ChapterMgr.Instance.ProgressMgr);
             Assert.Equal(106, boxes[6].height);
             Assert.Equal(6, boxes[6].spacingx);
+
+            // live play adds its buttons as the transcript rebuilds them; the heights agree either way summed
+            DynamicDialogBoxManager.Instance.AddDyButton("右", "左", 0, DialogeBoxType.button, 1);
+            Assert.Equal("左", boxes[7].m_SelectButton.m_LeftText);
+            Assert.Equal("右", boxes[7].m_SelectButton.m_RightText);
+            Assert.Equal(GameTool.getItemHeight(boxes, boxes.Count), GameTool.getItemHeightFrom(boxes, 0, boxes.Count));
         }
 
         [Fact]
@@ -319,6 +325,9 @@ namespace Game.Tests
             Assert.Equal(0, SavedState(SystemConfigManager.stConfig_Music));
             Assert.Equal(1, SavedState(SystemConfigManager.stConfig_Quick));
             Assert.Equal(1, SavedState(SystemConfigManager.stConfig_Chapter));
+            // a new player has chapter one open and chapter two not yet
+            Assert.Equal(1, SavedState(SystemConfigManager.stConfig_ChapterOne_Done));
+            Assert.Equal(0, SavedState(SystemConfigManager.stConfig_ChapterTwo_Done));
 
             Change(() => cfg.SetMusic(false), SystemConfigManager.stConfig_Music, 1);
             Change(() => cfg.SetSound(false), SystemConfigManager.stConfig_Sound, 1);

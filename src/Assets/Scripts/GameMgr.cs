@@ -578,7 +578,7 @@ public class GameMgr:BasePanel
                     {
                         DialogeBoxType type = m_currLineData.type == LineType.button ? DialogeBoxType.button : DialogeBoxType.onebutton;
 
-                        DynamicDialogBoxManager.Instance.AddDyButton(m_currLineData.lefttext, m_currLineData.righttext, 0, type, m_currDialog.Id);
+                        DynamicDialogBoxManager.Instance.AddDyButton(m_currLineData.righttext, m_currLineData.lefttext, 0, type, m_currDialog.Id);
 
                         if (BottomSetting.Instance.IsEnterQuick)
                         {

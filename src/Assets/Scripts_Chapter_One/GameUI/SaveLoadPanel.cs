@@ -236,29 +236,29 @@ class SaveLoadPanel : DynamicScrollBase
     {
         int index = m_MemoryList.FindIndex(d => data == d);  //找到索引值
         TSingleton<MemoryConfigManager>.Instance.RemoveMemroy(data);  //存储文件中删除
-        while (m_recItemlist.Count > 0)
+        for (int i = 0; i < m_recItemlist.Count; i++)
         {
-            //缓启动池删除
-            MemoryItem item = m_recItemlist[0];
-            m_recItemlist.Remove(item);
+            //缓启动池隐藏
+            MemoryItem item = m_recItemlist[i];
             item.gameObject.SetActive(false);
         }
         StartCoroutine(SetView(data));
         MemoryBtn.gameObject.transform.localPosition = new Vector3(0, 0, 0);
         MemoryBtn.gameObject.SetActive(true);
         //缓存池重新创建预制体
-        if (index == 0)// 说明已经没有了
+        InitData();
+        if (m_MemoryList.Count == 0)// 说明已经没有了
         {
             m_firstItemIndex = m_lastItemIndex = -1;
             return index;
         }
-        m_firstItemIndex = m_lastItemIndex = index - 1;
+        m_firstItemIndex = m_lastItemIndex = index > 0 ? index - 1 : 0;
         AddItem(m_firstItemIndex, DirectionType.right);  //显示最后一个预制Item. 默认右边添加。
         return index;
     }
     public void UpdateProgress(int index)
     {
-        for (int i = index + 1; i < m_recItemlist.Count; i++)
+        for (int i = index + 1; i < m_MemoryList.Count; i++)
         {
             MemoryItem item = m_recItemlist[i];
             MemoryData data = m_MemoryList[i];

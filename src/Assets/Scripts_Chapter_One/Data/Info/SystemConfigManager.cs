@@ -189,10 +189,10 @@ namespace Assets.Scripts_Chapter_One.Data.Info.Info
                            data.state = (int)ConfigChapter.Chapter_One;
                            break;
                        case stConfig_ChapterOne_Done:
-                           data.state = (int)ConfigChapterState.Chapter_Finish;
+                           data.state = (int)ConfigChapterState.Chapter_Open;
                            break;
                        case stConfig_ChapterTwo_Done:
-                           data.state = (int)ConfigChapterState.Chapter_Open;
+                           data.state = (int)ConfigChapterState.Chapter_NotOpen;
                            break;
                        case stConfig_OpenApp:
                            break;

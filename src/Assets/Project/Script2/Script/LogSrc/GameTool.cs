@@ -153,7 +153,7 @@ public class GameTool
                     if (bicon)
                     {
                         resulttemp = "icon+" + 20f.ToString();
-                        height += tempdata.height - 20f;
+                        height += tempdata.height + 20f;
                     }
                     else
                     {
@@ -184,7 +184,7 @@ public class GameTool
         for (int i = start; i < num; i++)
         {
             DialogueBox tempdata = dataSource[i];
-            bool bicon = tempdata.m_Info.Length > 0 ? true : false;
+            bool bicon = tempdata.m_Info == null ? false : tempdata.m_Info.Length > 0 ? true : false;
             switch (tempdata.m_Type)
             {
                 case DialogeBoxType.Saying:

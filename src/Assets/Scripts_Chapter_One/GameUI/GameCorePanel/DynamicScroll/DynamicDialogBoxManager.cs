@@ -99,8 +99,8 @@ namespace Assets.Scripts_Chapter_One.GameUI.GameCorePanel.DynamicScroll
             SelectButton dyContent = new SelectButton()
             {
                 m_ButtonSelect = select,
-                m_LeftText = rightButtonText,
-                m_RightText = leftButtonText
+                m_LeftText = leftButtonText,
+                m_RightText = rightButtonText
             };
             dyButton.m_SelectButton = dyContent;
             dyButton.m_DynamicType = DynamicUIType.dt_button;

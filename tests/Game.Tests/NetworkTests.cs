@@ -269,6 +269,19 @@ namespace Game.Tests
             remote.ConnectGameServer("127.0.0.1", Port);
             Socket peer = Accept();
             Pump(() => connected.Count == 1);
+
+            // a combat wait times out once; the combat heart (50) answers it, and the next wait times out anew
+            List<object> combatTimeOuts = Listen(EUILogicEvent.UILogicEvent_CombatTimeOut);
+            for (int wait = 1; wait <= 2; wait++)
+            {
+                remote.BWaitCHeart = true;
+                remote.UpdateMessage(1f);
+                Assert.Equal(wait - 1, combatTimeOuts.Count);
+                remote.UpdateMessage(remote.RECEIVETIME);
+                Assert.Equal(wait, combatTimeOuts.Count);
+                peer.Send(Frame(50, 0, new byte[0]));
+                Pump(() => !remote.BWaitCHeart);
+            }
             peer.Close();
             Pump(() => disconnects.Count == 1);
             Assert.Equal(SocketManagerType.GAME_SOCKET, disconnects[0]);
@@ -328,6 +341,7 @@ namespace Game.Tests
         public void PacketStatisticsCountPerCommandAndInTotal()
         {
             string dataPath = Environment.GetEnvironmentVariable("UNITY_DATA_PATH");
+            string persistent = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
             string folder = Path.Combine(Path.GetTempPath(), "nettest-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             List<object> results = Listen(EUILogicEvent.UILogicEvent_NotifyPublicLoginSuccess);
@@ -358,11 +372,25 @@ namespace Game.Tests
                 Assert.Contains("5秒内的收包量=4\n", log);
                 Assert.Contains("5秒内发包：1,7，共发了2次,16个字节", log);
                 Assert.Contains("5秒内的发包数量=2\n", log);
+                FieldInfo sends = typeof(ServerPackInfo).GetField("mSend", BindingFlags.NonPublic | BindingFlags.Instance);
+                Assert.Single(((List<SendInfo>)sends.GetValue(ServerPackInfo.GetInstance())).Find(s => s.mSubCommand == 7).mList);
+
+                // a recorded message keeps its whole 8-byte time
+                Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
+                MsgRawControl record = new MsgRawControl();
+                record.Add(3, new byte[] { 1, 2, 3 }, 3);
+                long time = record.mAllMsg[0].getTime();
+                record.Save();
+                byte[] saved = File.ReadAllBytes(Directory.GetFiles(folder, "*.rec")[0]);
+                Assert.Equal(17, saved.Length);
+                Assert.Equal(11, BitConverter.ToInt32(saved, 2));
+                Assert.Equal(time, BitConverter.ToInt64(saved, 6));
             }
             finally
             {
                 remote.needSavePack = false;
                 Environment.SetEnvironmentVariable("UNITY_DATA_PATH", dataPath);
+                Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", persistent);
                 Directory.Delete(folder, true);
             }
         }

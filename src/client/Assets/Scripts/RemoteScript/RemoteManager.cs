@@ -456,6 +456,8 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
                 {
                     TSingleton<UILogicManager>.GetInstance().RaiseUIEvent(EUILogicEvent.UILogicEvent_RevCombatHeart, null);
                     RemoteManager.GetInstance().BWaitCHeart = false;
+                    m_lastCReceiveTime = 0;
+                    BSendCTimeOut = false;
                 }
 
                 TSingleton<NetManager>.GetInstance().OnNotifyRemoteEvent(mBase, mBase.mCommand, mBase.mSubCommand);

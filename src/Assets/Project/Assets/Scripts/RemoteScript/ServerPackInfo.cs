@@ -236,7 +236,6 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
             {
                 if (mSend[i].mCommand == mPackage.mCommand && mSend[i].mSubCommand == mPackage.mSubCommand)
                 {
-                    mSend[i].mList.Add(mPackage);
                     mSend[i].totleLength += mPackage.mPakLen;
                     mSend[i].mCountLenth += mPackage.mPakLen;
                     mSend[i].mCommand = mPackage.mCommand;

@@ -173,6 +173,7 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
         }
 
         static public UdpSocketImp _Instance = null;
+        static TF_CB1 s_NtCb = Nt_Cb;    // 交给原生库的回调，保持引用
 
 
         public UdpSocketImp()
@@ -185,7 +186,7 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
             base.connectServer(ip, port, mgr);
 
             m_Status = SOCKET_STATUS.CONNECTING;
-            Nt_Init(tcpServerIp, tcpPort, s_Buffer, Nt_Cb);
+            Nt_Init(tcpServerIp, tcpPort, s_Buffer, s_NtCb);
         }
 
         public override bool SendTcpMessage(BaseStructSend msgSend)

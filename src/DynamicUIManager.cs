@@ -55,7 +55,8 @@ namespace Assets.Scripts_Chapter_One.GameUI.GameCorePanel.DynamicScroll
             {
                 return queue.Dequeue();
             }
-            return GetItemByType(dtype, queue, root, prefab);
+            GetItemByType(dtype, queue, root, prefab);
+            return queue.Dequeue();
         }
 
         public DynamicScrollBase GetItemByType(DynamicUIType dtype, Queue<DynamicScrollBase> queue, GameObject root, GameObject Prefab)

@@ -120,6 +120,17 @@ namespace Game.Tests
             Assert.Equal(outDir + "Model/B.unity3d", mgr.GetAssetPath("Model/B"));
             Bundle(outDir, "Model/A", "A.prefab", "");
             Assert.Equal(mDir + "/Res/Model/A.unity3d", mgr.GetAssetPath("Model/A"));
+
+            // An update list that is not a bundle: taken as none shipped, and looked for again on the next call.
+            dep.Dispose();
+            dep.inOk = false;
+            File.WriteAllText(Path.Combine(Res, "Update/UpdateList.unity3d"), "not a bundle");
+            mgr = StartMgr();
+            Frames(() => dep.inOk);
+            List<TextAsset> lists = new List<TextAsset>();
+            mgr.LoadUpdateListAb(dep.pathUpdateListIn(), delegate(TextAsset text, string path) { lists.Add(text); });
+            Frames(() => lists.Count == 1);
+            Assert.Null(lists[0]);
         }
 
         [Fact]
@@ -139,6 +150,25 @@ namespace Game.Tests
             Assert.Same(got[0], got[1]);
             Assert.Same(got[0], mgr.LoadCacheAb("Ui/Atlas", (NotifyHandlerString)null));
             Assert.Equal(new[] { "Ui/Atlas" }, told);
+            // A group that shares the bundle leaves it loaded when it clears.
+            AbCacheInfoGroup group = new AbCacheInfoGroup();
+            group.Add("Ui/Atlas", null, null);
+            group.Clear();
+            Assert.Same(got[0], mgr.LoadCacheAb("Ui/Atlas", (NotifyHandlerString)null));
+
+            // Common bundles: one that is not a bundle is an error, one without the atlas is still taken;
+            // a scene with bundles off is kept without one, and unloaded.
+            List<string> common = new List<string>();
+            Bundle(Res, "Common/Plain", "Plain.prefab", "");
+            File.WriteAllText(Path.Combine(Res, "Common/Bad.unity3d"), "not a bundle");
+            mgr.LoadCommonAb("Bad", delegate(string path) { common.Add(path); }, true);
+            mgr.LoadCommonAb("Plain", delegate(string path) { common.Add(path); }, true);
+            Frames(() => common.Count == 1);
+            Assert.Equal(new[] { "Plain" }, common);
+            mgr.LoadSceneAb("Level1", delegate(string path) { common.Add(path); }, true);
+            Assert.True(mgr.GetSceneAllowActivation("Level1"));
+            mgr.UnLoadScene("Level1");
+            Assert.False(mgr.GetSceneAllowActivation("Level1"));
 
             // A preload fills the pool; the models then come from it.
             Bundle(Res, "Model/Npc_A", "Npc_A.prefab", "");

@@ -10,6 +10,7 @@ namespace AbMgr
     {
         public string resName;	// abname include ext
         public short usedNum;
+        private int holdNum = 1;    // 共用此资源的持有者数
         private UnityAction<AssetBundle> actionCB;
 
         public List<NotifyHandlerString> listCallBack;
@@ -141,6 +142,9 @@ namespace AbMgr
 
         public void Release()
         {
+            if (--holdNum > 0)
+                return;
+
 			if (listCallBack != null)
 				listCallBack.Clear();
 
@@ -182,6 +186,10 @@ namespace AbMgr
                 cache = new AbCacheInfo();
                 cache.resName = resName;
                 AbCacheInfoMgr.Instance.Add(resName, cache);
+            }
+            else
+            {
+                cache.holdNum++;
             }
 
             if (callBackFun != null)

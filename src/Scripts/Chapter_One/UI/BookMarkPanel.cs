@@ -381,7 +381,8 @@ internal class BookMarkPanel : DynamicScrollBase
         }
 
 
-        return GetItemByType(dtype, queue);
+        GetItemByType(dtype, queue);
+        return queue.Dequeue();
     }
 
     private GameObject GetPrefabByType(DynamicUIType dtype)

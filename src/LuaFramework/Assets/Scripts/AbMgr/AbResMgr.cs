@@ -334,11 +334,17 @@ public class AbResMgr : BaseAbResLoad
 
             ab = ar.assetBundle;
 
-            bool judge = ab.Contains("CommonPrefab");
-            judge = ab.Contains("CGPrefabChapter2");
-            UIAtlas prefab = ab.Load("CommonPrefab", typeof(UIAtlas)) as UIAtlas;
-            prefab = Instantiate(prefab) as UIAtlas;
-            DontDestroyOnLoad(prefab.gameObject);
+            if (ab != null)
+            {
+                bool judge = ab.Contains("CommonPrefab");
+                judge = ab.Contains("CGPrefabChapter2");
+                UIAtlas prefab = ab.Load("CommonPrefab", typeof(UIAtlas)) as UIAtlas;
+                if (prefab != null)
+                {
+                    prefab = Instantiate(prefab) as UIAtlas;
+                    DontDestroyOnLoad(prefab.gameObject);
+                }
+            }
         }
 
 		if (ab == null)
@@ -414,7 +420,10 @@ public class AbResMgr : BaseAbResLoad
     {
         if (m_dictABScene != null && m_dictABScene.ContainsKey(path))
         {
-            m_dictABScene[path].ab.Unload(false);
+            if (m_dictABScene[path].ab != null)
+            {
+                m_dictABScene[path].ab.Unload(false);
+            }
             m_dictABScene.Remove(path);
         }
     }
@@ -467,6 +476,7 @@ public class AbResMgr : BaseAbResLoad
         if (ab == null)
         {
             Debug.LogError("AbResMgr::loadUpdateList :Load updateList fail!");
+            loadCompleteCallBackAssetText(path, null);
         }
         else
         {

@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Runtime.InteropServices;
 
 public class Device {
-    static AndroidJavaClass kclassDeviceMgr = new AndroidJavaClass("com.dw.Unity.DeviceMgr");
-    static AndroidJavaClass klass = new AndroidJavaClass("com.dw.Unity.SysMgr");
+    static AndroidJavaClass kclassDeviceMgr = Application.platform == RuntimePlatform.Android ? new AndroidJavaClass("com.dw.Unity.DeviceMgr") : null;
+    static AndroidJavaClass klass = Application.platform == RuntimePlatform.Android ? new AndroidJavaClass("com.dw.Unity.SysMgr") : null;
     [DllImport("__Internal")]
     private static extern string _GetMacAddress();
 

@@ -150,6 +150,7 @@ namespace Game.Tests
             Assert.Same(got[0], got[1]);
             Assert.Same(got[0], mgr.LoadCacheAb("Ui/Atlas", (NotifyHandlerString)null));
             Assert.Equal(new[] { "Ui/Atlas" }, told);
+
             // A group that shares the bundle leaves it loaded when it clears.
             AbCacheInfoGroup group = new AbCacheInfoGroup();
             group.Add("Ui/Atlas", null, null);

@@ -1,4 +1,4 @@
-// Unity's part for the Login scene and no more (DESIGN.md, "Start"): the persistent-data folder, the scene's two
+// Unity's part for the Login scene and no more (README.md, "Start"): the persistent-data folder, the scene's two
 // objects (ThirdPtfMgr with ThirdPtfCallBack_Android, and LoginPanel), and frames. The game asks for the Story
 // scene at once; Unity would then go on running the objects kept across loads (ThirdPtfMgr, which pumps the
 // network) while it loads that scene, so the host steps frames until the login's connection is closed too,

@@ -5,10 +5,9 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
 {
     public static class SocketReceiverCreator
     {
-        public static IReceriver CreatorPublishReceriver(int strMsgID)
+        public static IReceriver CreatorPublishReceriver(int msgID)
         {
-            int unEvent = strMsgID;
-            switch (unEvent)
+            switch (msgID)
             {
                 case (int)SSendIDs.userlogin:
                     return new PublishLoginRev();
@@ -16,27 +15,25 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
                     return null;
             }
         }
-        public static IReceriver CreatorLoginReceriver(int strMsgID)
+        public static IReceriver CreatorLoginReceriver(int msgID)
         {
-            int unEvent = strMsgID;
-            switch (unEvent)
+            switch (msgID)
             {
                 default:
                     return null;
             }
         }
-        public static IReceriver CreatorCharReceriver(int strMsgID)
+        public static IReceriver CreatorCharReceriver(int msgID)
         {
-            int unEvent = strMsgID;
-            switch (unEvent)
+            switch (msgID)
             {
                 default:
                     return null;
             }
         }
-        public static IReceriver CreatorConnectReceriver(int strMsgID)
+        public static IReceriver CreatorConnectReceriver(int msgID)
         {
-            switch (strMsgID)
+            switch (msgID)
             {
                 case (int)ConnectCommand.DisConnect:
                     return new SocketDisconnectRev();

@@ -203,27 +203,27 @@ public class ThirdPtfMgr : MonoBehaviour
 
     void _OnConnectPublishSerSuc(object param)
     {
-        int a = ThirdPtfMgr.Instance.GetChannelType();
-        if (a <= 5000)
+        int channelType = ThirdPtfMgr.Instance.GetChannelType();
+        if (channelType <= 5000)
         {
             string nickName = string.Empty;
-            selneRo.GameLogic.UILogic.stLoginParam param1 = new selneRo.GameLogic.UILogic.stLoginParam();
+            selneRo.GameLogic.UILogic.stLoginParam loginParam = new selneRo.GameLogic.UILogic.stLoginParam();
             if (Application.platform == RuntimePlatform.IPhonePlayer)
-                param1.channel = ResourseManager.IOS_CHANNEL;
+                loginParam.channel = ResourseManager.IOS_CHANNEL;
             else if (Application.platform == RuntimePlatform.Android)
-                param1.channel = ResourseManager.ANDROID_CHANNEL;
+                loginParam.channel = ResourseManager.ANDROID_CHANNEL;
             else
-                param1.channel = ResourseManager.ANDROID_CHANNEL;
-            cybeZo.TSingleton<selneRo.GameLogic.UILogic.UILogicManager>.GetInstance().RaiseUIEvent(selneRo.GameLogic.UILogic.UILogicEventDefine.EUILogicEvent.UILogicEvent_RequestLogin, param1);
+                loginParam.channel = ResourseManager.ANDROID_CHANNEL;
+            cybeZo.TSingleton<selneRo.GameLogic.UILogic.UILogicManager>.GetInstance().RaiseUIEvent(selneRo.GameLogic.UILogic.UILogicEventDefine.EUILogicEvent.UILogicEvent_RequestLogin, loginParam);
         }
         else
         {
-            selneRo.GameLogic.UILogic.stLoginParam param1 = new selneRo.GameLogic.UILogic.stLoginParam();
+            selneRo.GameLogic.UILogic.stLoginParam loginParam = new selneRo.GameLogic.UILogic.stLoginParam();
             if (Application.platform == RuntimePlatform.IPhonePlayer)
-                param1.channel = ResourseManager.IOS_CHANNEL;
+                loginParam.channel = ResourseManager.IOS_CHANNEL;
             else if (Application.platform == RuntimePlatform.Android)
-                param1.channel = ResourseManager.ANDROID_CHANNEL;
-            cybeZo.TSingleton<selneRo.GameLogic.UILogic.UILogicManager>.GetInstance().RaiseUIEvent(selneRo.GameLogic.UILogic.UILogicEventDefine.EUILogicEvent.UILogicEvent_RequestLoginChannel, param1);
+                loginParam.channel = ResourseManager.ANDROID_CHANNEL;
+            cybeZo.TSingleton<selneRo.GameLogic.UILogic.UILogicManager>.GetInstance().RaiseUIEvent(selneRo.GameLogic.UILogic.UILogicEventDefine.EUILogicEvent.UILogicEvent_RequestLoginChannel, loginParam);
         }
     }
 
@@ -466,7 +466,7 @@ public class ThirdPtfMgr : MonoBehaviour
     public void SDKInitFinished(string param) 
     {
         _isInit = true;
-		int a = Instance.GetChannelType();
+		Instance.GetChannelType();
 		ShowLoginView();
  
         if (OnSDKInitFinished != null)

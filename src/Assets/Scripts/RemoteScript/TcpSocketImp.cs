@@ -108,10 +108,10 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
             {
                 return;
             }
-            bool isTrue;
+            bool pending;
             try
             {
-                isTrue = clientTcpSocket.ReceiveAsync(mRevEvent);
+                pending = clientTcpSocket.ReceiveAsync(mRevEvent);
             }
             catch (SocketException e)
             {
@@ -136,7 +136,7 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
                 return;
             }
             
-            if (!isTrue)
+            if (!pending)
             {
                 ProcessReceive(mRevEvent);
             }

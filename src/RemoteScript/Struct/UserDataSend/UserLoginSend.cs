@@ -8,7 +8,7 @@ namespace selneRo.Generic.Assets.Scripts.RemoteScript.Struct.UserDataSend
     {
         private string userName;
         private string userPassword;
-        int type;
+        int channel;
         string version;
         byte isSimple;
         byte lang;
@@ -16,7 +16,7 @@ namespace selneRo.Generic.Assets.Scripts.RemoteScript.Struct.UserDataSend
         {
             try
             {
-                send.WriteInt(type);
+                send.WriteInt(channel);
                 byte flag = 0x00;
                 if (this.isSimple == 1)
                     flag |= 1 << 0;
@@ -37,7 +37,7 @@ namespace selneRo.Generic.Assets.Scripts.RemoteScript.Struct.UserDataSend
             {
                 return false;
             }
-            type = (int)datas[0];
+            channel = (int)datas[0];
             if (TSingleton<ServerInfoManager>.GetInstance().Simple)
             {
                 isSimple = 1;

@@ -48,16 +48,16 @@ internal class MsgRaw_t
     public void toFs(FileStream fs)
     {
 
-        byte[] type = new byte[14];//头2个字节直接复制为  别的信息
-        type[0] = mtype;
-        type[1] = mTag; 
+        byte[] head = new byte[14];//头2个字节直接复制为  别的信息
+        head[0] = mtype;
+        head[1] = mTag; 
 
         int idx = 2;
 		int iLength = mRev.Length + 8;
-        Array.Copy(BitConverter.GetBytes(iLength), 0, type, 0 + idx, 4);
+        Array.Copy(BitConverter.GetBytes(iLength), 0, head, 0 + idx, 4);
         
-        Array.Copy(BitConverter.GetBytes(tNowMs), 0, type, 4 + idx, 8);
-        fs.Write(type, 0, 14);
+        Array.Copy(BitConverter.GetBytes(tNowMs), 0, head, 4 + idx, 8);
+        fs.Write(head, 0, 14);
         fs.Write(mRev, 0, mRev.Length);
     }
 };

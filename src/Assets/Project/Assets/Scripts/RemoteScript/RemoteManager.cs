@@ -633,7 +633,7 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
         void SplitPackage(byte[] bytes, int index, int bufferlength, SocketManager mSocket)
         {
             byte[] lastLeftByte = null;
-            byte[] Mbuffrr = null;
+            byte[] buffer = null;
             if (mSocket == publishSocket)
             {
                 lastLeftByte = lastLeftBytePublish;
@@ -649,30 +649,30 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
 
             if (lastLeftByte != null && lastLeftByte.Length > 0)// 如果byLastLeftByteG不为空，表示上次收到的数据有剩余的字节没有解析，把两次收到的字节组合起来，再进行解析
             {
-                Mbuffrr = new byte[lastLeftByte.Length + bufferlength];
-                Array.Copy(lastLeftByte, 0, Mbuffrr, 0, lastLeftByte.Length);
+                buffer = new byte[lastLeftByte.Length + bufferlength];
+                Array.Copy(lastLeftByte, 0, buffer, 0, lastLeftByte.Length);
                 //从index 把数据写入buff里面 如果从0开始可能会有丢失
-                Array.Copy(bytes, index, Mbuffrr, lastLeftByte.Length, bufferlength);
+                Array.Copy(bytes, index, buffer, lastLeftByte.Length, bufferlength);
                 SetLastByte(null, mSocket);
             }
             else
             {
-                Mbuffrr = new byte[bufferlength];
-                Array.Copy(bytes, index, Mbuffrr, 0, bufferlength);
+                buffer = new byte[bufferlength];
+                Array.Copy(bytes, index, buffer, 0, bufferlength);
             }
             int _position = 0;
             // 为了解决粘包问题，需要按协议格式来进行解析，取到数据包长度
-            while (_position < Mbuffrr.Length )
+            while (_position < buffer.Length )
             {
 
                 // 在粘包时为了防止出现不够四个字节，不再建立一个包，记录下这些字节
-                if (_position + 4 > Mbuffrr.Length)
+                if (_position + 4 > buffer.Length)
                 {
                     //剩余Byte 及在上面几行 lastLeftByte
                     break;
                 }
                 BaseStructRev package = null;
-                _position = newPackage(out package, _position, Mbuffrr, Mbuffrr.Length, mSocket, 1);
+                _position = newPackage(out package, _position, buffer, buffer.Length, mSocket, 1);
                 if (package == null)
                 {
                     // 如果剩余字节不足一个完整包，跳出循环，保存剩余字节
@@ -681,12 +681,12 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
                 Enqueue(package, mSocket);
             }
             // 保存这次剩余的字节
-            int iLength = Mbuffrr.Length - _position;
+            int iLength = buffer.Length - _position;
             if (iLength > 0)
             {
                 lastLeftByte = new byte[iLength];
                 SetLastByte(lastLeftByte, mSocket);
-                Array.Copy(Mbuffrr, _position, lastLeftByte, 0, iLength);
+                Array.Copy(buffer, _position, lastLeftByte, 0, iLength);
             }
         }
 

@@ -298,7 +298,7 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
         public static extern int Nt_isConnected();
 
         [System.Runtime.InteropServices.DllImport("360Nt")]
-        public static extern int Nt_Send(byte[] szBuf, int nLen, int ORDERED);
+        public static extern int Nt_Send(byte[] szBuf, int nLen, int reliability);
 
         [System.Runtime.InteropServices.DllImport("360Nt")]
         public static extern int Nt_Shutdown();

@@ -9,10 +9,10 @@ public class ThirdPtf : MonoBehaviour
 	private const string SDK_JAVA_VOICE_CLASS = "com.dw.Unity.GotyeMgr";
 
     //Sdk Api
-    private static void callSdkApi(string c, string apiName, params object[] args)
+    private static void callSdkApi(string className, string apiName, params object[] args)
     {
         Debug.Log("Unity3D " + apiName + " calling...");
-        using (AndroidJavaClass ajc = new AndroidJavaClass(c))
+        using (AndroidJavaClass ajc = new AndroidJavaClass(className))
         {
             ajc.CallStatic(apiName, args);
         }

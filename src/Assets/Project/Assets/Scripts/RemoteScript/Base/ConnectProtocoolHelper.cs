@@ -9,9 +9,9 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
             TDebug.LogError(string.Format("{0} read failed {1}",reader.GetType().Name,e));
         }
 
-        public static void WriteError(ISender reader, Exception e)
+        public static void WriteError(ISender writer, Exception e)
         {
-            TDebug.LogError(string.Format("{0} write failed {1}", reader.GetType().Name, e));
+            TDebug.LogError(string.Format("{0} write failed {1}", writer.GetType().Name, e));
         }
     }
 }

@@ -393,10 +393,10 @@ namespace Game.Tests
             Assert.Equal(slotTime, GameTool.LoadTime());
             MemoryConfigManager.Instance.ClearMemoryRestartInfo();
 
-            Assert.False(PlayerPrefsMgr.GetInstance().GetWaittime());
-            PlayerPrefsMgr.GetInstance().SetWaittime(true);
+            Assert.False(PlayerPrefsMgr.GetInstance().GetWaitting());
+            PlayerPrefsMgr.GetInstance().SetWaitting(true);
             PlayerPrefsMgr.GetInstance().SetNextWaitDialogId(4);
-            Assert.True(PlayerPrefsMgr.GetInstance().GetWaittime());
+            Assert.True(PlayerPrefsMgr.GetInstance().GetWaitting());
             Assert.Equal(4, PlayerPrefsMgr.GetInstance().GetNextWaitDialogId());
         }
     }

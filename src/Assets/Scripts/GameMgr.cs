@@ -451,7 +451,7 @@ public class GameMgr:BasePanel
         MapPanel.Instance.ShowPanel(name, nextid,currentid, posindex);
     }
 
-    void HideViewBg(bool bview,bool bgg){
+    void ShowViewBg(bool bview,bool bgg){
 
         obj_root.SetActive(bview);
     }
@@ -547,13 +547,13 @@ public class GameMgr:BasePanel
                     {
                         ResourseManager.Instance.PlayAudioClipInfo(m_currLineData.soundtype.ToString());
                         m_scrollView.enabled = false;
-                        HideViewBg(false,false);
+                        ShowViewBg(false,false);
                         m_effectone.SetActive(true);
 
                         yield return new WaitForSeconds(2f);
 
                         m_effectone.SetActive(false);
-                        HideViewBg(true,true);
+                        ShowViewBg(true,true);
                         m_scrollView.enabled = true;
                         OnUpdateLineFinished(false);
                         break;
@@ -562,13 +562,13 @@ public class GameMgr:BasePanel
                     {
                         ResourseManager.Instance.PlayAudioClipInfo(m_currLineData.soundtype.ToString());
                         m_scrollView.enabled = false;
-                        HideViewBg(false,false);
+                        ShowViewBg(false,false);
                         m_effecttwo.SetActive(true);
 
                         yield return new WaitForSeconds(1.5f);
 
                         m_effecttwo.SetActive(false);
-                        HideViewBg(true,true);
+                        ShowViewBg(true,true);
                         m_scrollView.enabled = true;
                         OnUpdateLineFinished(false);
                         break;
@@ -601,13 +601,13 @@ public class GameMgr:BasePanel
                         else
                         {
                             DateTime now = System.DateTime.Now;
-                            bool bwait = PlayerPrefsMgr.GetInstance().GetWaittime();
+                            bool bwait = PlayerPrefsMgr.GetInstance().GetWaitting();
                             if (!bwait)
                             {
                                 //为空
                                 string timeNew = now.ToString();
                                 GameTool.SaveTime(timeNew);
-                                PlayerPrefsMgr.GetInstance().SetWaittime(true);
+                                PlayerPrefsMgr.GetInstance().SetWaitting(true);
                                 PlayerPrefsMgr.GetInstance().SetNextWaitDialogId(m_currLineData.nextdialogid);
                                 setTimerWait(true, now.AddSeconds(m_currLineData.waittingtime));
                                 setTimerText(m_currLineData.nextdialogid);
@@ -624,7 +624,7 @@ public class GameMgr:BasePanel
                                     setTimer(true, now.AddSeconds(remainTime), () =>
                                     {
                                         UpdateInfo(nextDialogId);
-                                        PlayerPrefsMgr.GetInstance().SetWaittime(false);
+                                        PlayerPrefsMgr.GetInstance().SetWaitting(false);
                                         SaveProgress();
                                     });
                                     setTimerText(m_currLineData.nextdialogid);
@@ -632,7 +632,7 @@ public class GameMgr:BasePanel
                                 else
                                 {
                                     UpdateInfo(m_currLineData.nextdialogid);
-                                    PlayerPrefsMgr.GetInstance().SetWaittime(false);
+                                    PlayerPrefsMgr.GetInstance().SetWaitting(false);
                                     SaveProgress();
                                 }
                             }
@@ -771,7 +771,7 @@ public class GameMgr:BasePanel
         {
             if (System.DateTime.Now.CompareTo(m_Timer) >= 0 || BottomSetting.Instance.IsEnterQuick)
             {
-                PlayerPrefsMgr.GetInstance().SetWaittime(false);
+                PlayerPrefsMgr.GetInstance().SetWaitting(false);
                 int nextid = PlayerPrefsMgr.GetInstance().GetNextWaitDialogId();
                 m_isTimer = false;
                 if (m_action != null)
@@ -790,7 +790,7 @@ public class GameMgr:BasePanel
         {
             if (System.DateTime.Now.CompareTo(m_Timer) >= 0 || BottomSetting.Instance.IsEnterQuick)
             {
-                PlayerPrefsMgr.GetInstance().SetWaittime(false);
+                PlayerPrefsMgr.GetInstance().SetWaitting(false);
                 int nextid = PlayerPrefsMgr.GetInstance().GetNextWaitDialogId();
                 m_isTimerWait = false;
                 UpdateInfo(nextid);      

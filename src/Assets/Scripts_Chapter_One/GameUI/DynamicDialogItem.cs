@@ -47,7 +47,7 @@ namespace Assets.Scripts_Chapter_One.GameUI
         /// <summary>
         /// 书签标记
         /// </summary>
-        private GameObject mak_script;
+        private GameObject m_markflag;
 
         /// <summary>
         /// 删除标记
@@ -74,7 +74,7 @@ namespace Assets.Scripts_Chapter_One.GameUI
 
             m_Bg = GetObj("Bg", this.transform);
 
-            mak_script = GetObj("Bg/markflag", this.transform);
+            m_markflag = GetObj("Bg/markflag", this.transform);
 
             m_lblBg = m_bgsprite.GetComponent<UISprite>();
 
@@ -114,7 +114,7 @@ namespace Assets.Scripts_Chapter_One.GameUI
 
             if (this.UiUseType == DynamicScrollBase.UseType.UseType_GameCore)
             {
-                bool flag = mak_script.gameObject.activeSelf;
+                bool flag = m_markflag.gameObject.activeSelf;
 
                 if (flag)
                 {
@@ -129,7 +129,7 @@ namespace Assets.Scripts_Chapter_One.GameUI
                     return;
                 }
 
-                this.mak_script.SetActive(true);
+                this.m_markflag.SetActive(true);
 
                 BookMarkPanel.Instance.AddBookMark(this.DyDialoguBox);
             }
@@ -232,7 +232,7 @@ namespace Assets.Scripts_Chapter_One.GameUI
 
             this.initLabel(dialog.m_DialogueContent.m_Content);
 
-            this.SetFlagState(dialog, this.mak_script);
+            this.SetFlagState(dialog, this.m_markflag);
 
             ShowBookMarkUI(type);
 
@@ -241,7 +241,7 @@ namespace Assets.Scripts_Chapter_One.GameUI
 
         public override void ShowBookMarkFlag( bool bshow )
         {
-            mak_script.SetActive(bshow);
+            m_markflag.SetActive(bshow);
         }
 
         public override void SetBookMarkTime()

@@ -92,13 +92,13 @@ internal class BookMarkPanel : DynamicScrollBase
     }
     void SetView(DialogueBox dialog = null)
     {
-		float masgetotalheight = GameTool.getItemHeight(m_DialogBoxList, m_DialogBoxList.Count);
+		float totalHeight = GameTool.getItemHeight(m_DialogBoxList, m_DialogBoxList.Count);
 		float viewheight = m_Panel.GetViewSize().y;
-		float containerposY = (masgetotalheight - viewheight) + 20;
+		float containerposY = (totalHeight - viewheight) + 20;
 
         if (dialog == null)
         {            
-			if(masgetotalheight>viewheight)
+			if(totalHeight>viewheight)
 			{
 				m_Panel.gameObject.transform.localPosition = new Vector3(0, containerposY, 0);
 				m_Panel.clipOffset = new Vector2(0, -containerposY);
@@ -106,7 +106,7 @@ internal class BookMarkPanel : DynamicScrollBase
         }
         else
         {
-			if(masgetotalheight>viewheight+dialog.height)
+			if(totalHeight>viewheight+dialog.height)
 			{
 				m_Panel.gameObject.transform.localPosition = new Vector3(0, containerposY-dialog.height, 0);
 				m_Panel.clipOffset = new Vector2(0, dialog.height-containerposY);
@@ -169,10 +169,10 @@ internal class BookMarkPanel : DynamicScrollBase
 
     public void InitDataInfo(List<DialogueBox> listdata)
     {
-        List<BookMarFlag> bookkeepinglist = TSingleton<Assets.Scripts_Chapter_One.Data.Info.Info.ChapterMgr>.Instance.GetBookMarkList();
-        for (int i = 0; i < bookkeepinglist.Count; i++)
+        List<BookMarFlag> bookMarkList = TSingleton<Assets.Scripts_Chapter_One.Data.Info.Info.ChapterMgr>.Instance.GetBookMarkList();
+        for (int i = 0; i < bookMarkList.Count; i++)
         {
-            int order = bookkeepinglist[i].DialogboxOrder;
+            int order = bookMarkList[i].DialogboxOrder;
             DialogueBox db = listdata.Find(data => data.m_Order == order);
             if (db != null)
             {
@@ -309,13 +309,13 @@ internal class BookMarkPanel : DynamicScrollBase
     void AddItem(int index, DirectionType direction)
     {
         DialogueBox data = m_DialogBoxList[index];
-        Queue<DynamicScrollBase> UIIDBaseS = m_UIDicBase[data.m_DynamicType];
+        Queue<DynamicScrollBase> que = m_UIDicBase[data.m_DynamicType];
         if (null == data)
         {
             throw new Exception("AddItem dialog is empty");
         }
 
-        DynamicScrollBase baseitem = TSingleton<DynamicUIManager>.Instance.GetItemInPool(data.m_DynamicType, UIIDBaseS, m_GridRoot, GetPrefabByType(data.m_DynamicType));
+        DynamicScrollBase baseitem = TSingleton<DynamicUIManager>.Instance.GetItemInPool(data.m_DynamicType, que, m_GridRoot, GetPrefabByType(data.m_DynamicType));
         if(baseitem == null)
         {
             throw new Exception("GetItemInPool is wrong");

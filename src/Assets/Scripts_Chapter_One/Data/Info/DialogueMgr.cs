@@ -289,10 +289,10 @@ public class DialogueMgr
     }
 
 
-    private DialogueBox createDialogueBox(string rightButtonText, string leftButtonText, int select)
+    private DialogueBox createDialogueBox(string leftButtonText, string rightButtonText, int select)
     {
         DialogueBox dialogueBox = new DialogueBox() { m_Order = DialogeBoxs.Count + 1, m_Type = DialogeBoxType.button };
-        SelectButton selectButton = new SelectButton() { m_ButtonSelect = select, m_LeftText = rightButtonText, m_RightText = leftButtonText};
+        SelectButton selectButton = new SelectButton() { m_ButtonSelect = select, m_LeftText = leftButtonText, m_RightText = rightButtonText};
         dialogueBox.m_SelectButton = selectButton;
         return dialogueBox;
     }

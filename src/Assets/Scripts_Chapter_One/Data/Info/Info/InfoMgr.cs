@@ -61,38 +61,32 @@ using Assets.Scripts_Chapter_One.Data.Info.Info;
             Dictionary<string, object> decide = data.Decide as Dictionary<string, object>;
             if (data.Type == DialogueType.Button)
             {
-                ButtonDecide btnData = new ButtonDecide();
-
-                btnData = TypeUtil.DictionaryToObject(typeof(ButtonDecide), decide) as ButtonDecide;
+                ButtonDecide btnData = TypeUtil.DictionaryToObject(typeof(ButtonDecide), decide) as ButtonDecide;
                 data.Decide = btnData;
             }
             else if (data.Type == DialogueType.NotButton)
             {
-                NoButtonDecide noBtnData = new NoButtonDecide();
-                noBtnData = TypeUtil.DictionaryToObject(typeof(NoButtonDecide), decide) as NoButtonDecide;
+                NoButtonDecide noBtnData = TypeUtil.DictionaryToObject(typeof(NoButtonDecide), decide) as NoButtonDecide;
                 data.Decide = noBtnData;
             }
             else if (data.Type == DialogueType.MapButton)
             {
-                MapButtonDecide noBtnData = new MapButtonDecide();
-                noBtnData = TypeUtil.DictionaryToObject(typeof(MapButtonDecide), decide) as MapButtonDecide;
-                data.Decide = noBtnData;
+                MapButtonDecide mapData = TypeUtil.DictionaryToObject(typeof(MapButtonDecide), decide) as MapButtonDecide;
+                data.Decide = mapData;
             }
             else if (data.Type == DialogueType.Animation)
             {
-                AnimationDecide noBtnData = new AnimationDecide();
-                noBtnData = TypeUtil.DictionaryToObject(typeof(AnimationDecide), decide) as AnimationDecide;
-                data.Decide = noBtnData;
+                AnimationDecide animData = TypeUtil.DictionaryToObject(typeof(AnimationDecide), decide) as AnimationDecide;
+                data.Decide = animData;
             }
             else if (data.Type == DialogueType.OneButton)
             {
-                OneButtonDecide noBtnData = new OneButtonDecide();
-                noBtnData = TypeUtil.DictionaryToObject(typeof(OneButtonDecide), decide) as OneButtonDecide;
+                OneButtonDecide oneBtnData = TypeUtil.DictionaryToObject(typeof(OneButtonDecide), decide) as OneButtonDecide;
                 
                 ButtonDecide btnData = new ButtonDecide();
-                btnData.LeftButtonText = btnData.RightButtonText = noBtnData.OneButtonText;
-                btnData.LeftIndex = btnData.RightIndex = noBtnData.OneButtonIndex;
-                btnData.SoundType = noBtnData.SoundType;
+                btnData.LeftButtonText = btnData.RightButtonText = oneBtnData.OneButtonText;
+                btnData.LeftIndex = btnData.RightIndex = oneBtnData.OneButtonIndex;
+                btnData.SoundType = oneBtnData.SoundType;
                 data.Decide = btnData;
             }
         }

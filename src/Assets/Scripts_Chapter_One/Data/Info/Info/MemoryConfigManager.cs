@@ -155,8 +155,8 @@ namespace Assets.Scripts_Chapter_One.Data.Info.Info
                 Dialogue dialog = TSingleton<InfoMgr>.Instance.Dialogues[id - 1];
                 if (dialog.Type == DialogueType.Animation)
                 {
-                    AnimationDecide btnData = dialog.Decide as AnimationDecide;
-                    nextid = btnData.NextDialogueId;
+                    AnimationDecide animData = dialog.Decide as AnimationDecide;
+                    nextid = animData.NextDialogueId;
                 }
                 else if (dialog.Type == DialogueType.Button || dialog.Type == DialogueType.OneButton)
                 {
@@ -165,13 +165,13 @@ namespace Assets.Scripts_Chapter_One.Data.Info.Info
                 }
                 else if (dialog.Type == DialogueType.MapButton)
                 {
-                    MapButtonDecide btnData = dialog.Decide as MapButtonDecide;
-                    nextid = btnData.NextDialogueId;
+                    MapButtonDecide mapData = dialog.Decide as MapButtonDecide;
+                    nextid = mapData.NextDialogueId;
                 }
                 else if (dialog.Type == DialogueType.NotButton)
                 {
-                    NoButtonDecide btnData = dialog.Decide as NoButtonDecide;
-                    nextid = btnData.NextDialogueId;
+                    NoButtonDecide noBtnData = dialog.Decide as NoButtonDecide;
+                    nextid = noBtnData.NextDialogueId;
                 }
                 if (nextid == -1 || nextid == 0)
                 {

@@ -14,13 +14,13 @@ public class PlayerPrefsMgr : TSingleton<PlayerPrefsMgr>, IDisposable
 
     }
 
-    public bool GetWaittime()
+    public bool GetWaitting()
     {
         int it = PlayerPrefs.GetInt(PlayData.IsWaitting);
         return it == 1;
     }
 
-    public void SetWaittime(bool b)
+    public void SetWaitting(bool b)
     {
         if (b)
         {

@@ -157,8 +157,8 @@ namespace Assets.Scripts_Chapter_One.GameUI.GameCorePanel.DynamicScroll
 
             lab.text = content;
 
-            int bottom = isleft ? spacingMyLeft : spacingMyRight;
-            if (bottom == -127)
+            int mySpacing = isleft ? spacingMyLeft : spacingMyRight;
+            if (mySpacing == -127)
             {
                 if (isleft)
                     box.spacingx = encodeSpacing(lab.spacingX, spacingMyRight);

@@ -298,9 +298,9 @@ namespace Assets.Scripts_Chapter_One.GameUI.GameCorePanel.DynamicScroll
             Debug.Log("IconHeight: " + DyDialoguBox.height);
         }
 
-        private void InitHead(string content, string file, string index, string left)
+        private void InitHead(string content, string file, string index, string side)
         {
-            bool bLeft = (left == "Left") ? true : false;
+            bool bLeft = (side == "Left") ? true : false;
             m_Left.gameObject.SetActive(bLeft);
             m_Right.gameObject.SetActive(!bLeft);
             if (bLeft)

@@ -178,7 +178,7 @@ namespace AbMgr
             }
         }
 
-        public static AbCacheInfo NewCacheAb(string resName, NotifyHandlerString callBackFun, UnityAction<AssetBundle> act2)
+        public static AbCacheInfo NewCacheAb(string resName, NotifyHandlerString callBackFun, UnityAction<AssetBundle> actionCB)
         {
             AbCacheInfo cache = AbCacheInfoMgr.Instance.Find(resName);
             if (cache == null)
@@ -194,8 +194,8 @@ namespace AbMgr
 
             if (callBackFun != null)
                 cache.addCB(callBackFun);
-            if (act2 != null)
-                cache.addAction(act2);
+            if (actionCB != null)
+                cache.addAction(actionCB);
 
             return cache;
         }

@@ -14,7 +14,7 @@ namespace cybeZo
 
 
 
-        public static AssetBundle[] m_ResourceABs = new AssetBundle[5];
+        public static AssetBundle[] m_ResourceABs = new AssetBundle[(int)AB_e.AB_MAX];
         public static String PLAT_DIR = GetRuntimePlatformDir();
         public static string m_AssertPathWWW = initAssertPathWWW();
 
@@ -35,13 +35,13 @@ namespace cybeZo
             }
             System.IO.MemoryStream newInStream = new System.IO.MemoryStream(content);
             System.IO.MemoryStream newoutStream = new System.IO.MemoryStream();
-            Byte[] properties2 = new Byte[5];
-            newInStream.Read(properties2, 0, 5);
+            Byte[] properties = new Byte[5];
+            newInStream.Read(properties, 0, 5);
             Byte[] fileLengthBytes = new Byte[4];
             newInStream.Read(fileLengthBytes, 0, 4);
             int fileLength = BitConverter.ToInt32(fileLengthBytes, 0);
             SevenZip.Compression.LZMA.Decoder coder = new SevenZip.Compression.LZMA.Decoder();
-            coder.SetDecoderProperties(properties2);
+            coder.SetDecoderProperties(properties);
             coder.Code(newInStream, newoutStream, -1L, fileLength, null);
             return newoutStream.ToArray();
         }
@@ -66,8 +66,7 @@ namespace cybeZo
             UnityEngine.Object obj = FS.LoadFromResourceAB(AB_e.AB_configs, strPathName);
             if (obj == null)
                 return null;
-            UnityEngine.Object retObj = GameObject.Instantiate(obj) as UnityEngine.Object;
-            return retObj;
+            return GameObject.Instantiate(obj);
         }
         public static UnityEngine.Object LoadbehaviourInstance(string strPathName)
         {
@@ -77,13 +76,12 @@ namespace cybeZo
                 Debug.LogError(string.Format("LoadbehaviourInstance Load res {0} fail", strPathName));
                 return null;
             }
-            UnityEngine.Object retObj = GameObject.Instantiate(obj) as UnityEngine.Object;
-            return retObj;
+            return GameObject.Instantiate(obj);
         }
 
         public static void ClearResourceABs()
         {
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < (int)AB_e.AB_MAX; i++)
             {
                 ClearResourceAB(i);
             }
@@ -153,8 +151,7 @@ namespace cybeZo
 
         public static UnityEngine.Object Load(string path)
         {
-            UnityEngine.Object obj = Resources.Load(path);
-            return obj;
+            return Resources.Load(path);
         }
 
         public static T Load<T>(string path) where T : UnityEngine.Object
@@ -164,14 +161,12 @@ namespace cybeZo
 
         public static UnityEngine.Object Load(string path, System.Type systemTypeInstance)
         {
-            UnityEngine.Object obj = Resources.Load(path, systemTypeInstance);
-            return obj;
+            return Resources.Load(path, systemTypeInstance);
         }
 
         public static UnityEngine.Object[] LoadAll(string path, System.Type systemTypeInstance)
         {
-            UnityEngine.Object[] objs = Resources.LoadAll(path, systemTypeInstance);
-            return objs;
+            return Resources.LoadAll(path, systemTypeInstance);
         }
 
         public static UnityEngine.Object[] LoadAll(string path)
@@ -181,8 +176,7 @@ namespace cybeZo
 
         public static T[] LoadAll<T>(string path) where T : UnityEngine.Object
         {
-            T[] objs = Resources.LoadAll<T>(path);
-            return objs;
+            return Resources.LoadAll<T>(path);
         }
 
         public static UnityEngine.Object LoadAssetAtPath(string assetPath, System.Type type)

@@ -224,7 +224,7 @@ public class AbResMgr : BaseAbResLoad
         for (int i = idxStart; i < idxEnd; i++)
         {
             if (bIgnoreNotChanged
-                && (UnityEngine.Object)cybeZo.FS.m_ResourceABs[i] != (UnityEngine.Object)null)
+                && cybeZo.FS.m_ResourceABs[i] != null)
             {
                 ABDependenceData pDep = cybeZo.TSingleton<ABDependenceDataMgr>.GetInstance().GetData(mods[i]);
                 bool ignore = pDep != null && pDep.tag != 3;
@@ -550,8 +550,7 @@ public class AbResMgr : BaseAbResLoad
         int lastIndex = path.LastIndexOf('/');
         string str1 = path.Substring(0, lastIndex);
         int firstIndex = str1.IndexOf('/') + 1;
-        string key = str1.Substring(0, firstIndex) + "Sound_" + str1.Substring(firstIndex);
-        return key;
+        return str1.Substring(0, firstIndex) + "Sound_" + str1.Substring(firstIndex);
     }
 
     private string getSoundAssetName(string path)
@@ -564,8 +563,7 @@ public class AbResMgr : BaseAbResLoad
         }
         index++;
 
-        string name = path.Substring(index);
-        return name;
+        return path.Substring(index);
     }
 
     private IEnumerator loadSound(string path, NotifyHandlerAudioClip callBack)

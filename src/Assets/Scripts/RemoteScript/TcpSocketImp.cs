@@ -64,7 +64,7 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
             }
             else
             {
-                ProcessReceive(e as SocketAsyncEventArgs);
+                ProcessReceive(e);
             }
         }
         protected void ProcessConnect(Socket socket, object state, SocketAsyncEventArgs e)

@@ -118,9 +118,7 @@ internal class MsgRawControl
     public static string DateString()
     {
         DateTime l = System.DateTime.Now;
-        string sp =  "Msg_" + l.Year.ToString() + l.Month.ToString() + l.Day.ToString() + "_" + l.Hour.ToString() + l.Minute.ToString() + l.Second.ToString();
-
-        return sp;
+        return "Msg_" + l.Year.ToString() + l.Month.ToString() + l.Day.ToString() + "_" + l.Hour.ToString() + l.Minute.ToString() + l.Second.ToString();
     }
 }
 }

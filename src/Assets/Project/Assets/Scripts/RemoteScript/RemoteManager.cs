@@ -250,7 +250,7 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
 
         public void DelayDisposeSocket(SocketManager socketManager)
         {
-            EnqueueImp(new BaseStructRev(127, 3, socketManager));
+            EnqueueImp(new BaseStructRev((short)EMainProtcol.CONNECT_MAIN_COMMAND, (short)ConnectCommand.DISPOSE, socketManager));
         }
 
         public void DisposeSocket(SocketManagerType sType)
@@ -290,7 +290,7 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
             //检查是否正常连线状态中
             CheckNet(mSend);
             
-            if (mSend.mCommand == (byte)0)
+            if (mSend.mCommand == (short)EMainProtcol.PUBLIC_LOGIN_MAIN)
             {
                 if (publishSocket != null)
                 {
@@ -324,7 +324,7 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
                 {
                     AppendWaitMessage(mSend);
 
-                    if (mSend.mCommand != (byte)1 || mSend.mSubCommand != (byte)1)
+                    if (mSend.mCommand != (short)EMainProtcol.LOGIN_MAIN_COMMAND || mSend.mSubCommand != (short)EPlayerSubProtcol.LOGIN_SUB_HEART)
                     {
                         //此错误常出现在发送时断开连接进行断线判定
                         TSingleton<UILogicManager>.GetInstance().RaiseUIEvent(EUILogicEvent.LogicEvent_Disconnect, SocketManagerType.GAME_SOCKET);
@@ -334,7 +334,7 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
         }
         private void AppendWaitMessage(BaseStructSend mSend)
         {
-            if (mSend.mCommand == 19 && mSend.mSubCommand == 23)
+            if (mSend.mCommand == (short)EMainProtcol.REQ_COMBAT_MAIN_COMMAND && mSend.mSubCommand == (short)EReqCombatSubProtcol.REQCOMBAT_SUB_PVE_BATTLE_END)
             {
                 if (!mWaitQueue.Contains(mSend))
                     mWaitQueue.Enqueue(mSend);
@@ -344,8 +344,8 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
         void CheckNet(BaseStructSend mSend)
         { 
             //不需要检查连线包
-            if ((mSend.mCommand == (byte)1 && mSend.mSubCommand == (byte)1) ||
-                (mSend.mCommand == (byte)1 && mSend.mSubCommand == (byte)109)) 
+            if ((mSend.mCommand == (short)EMainProtcol.LOGIN_MAIN_COMMAND && mSend.mSubCommand == (short)EPlayerSubProtcol.LOGIN_SUB_HEART) ||
+                (mSend.mCommand == (short)EMainProtcol.LOGIN_MAIN_COMMAND && mSend.mSubCommand == (short)EPlayerSubProtcol.USER_NOTIFY_CHAR_HANGUP)) 
                 return;
             else
             {
@@ -413,7 +413,7 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
             if (needSync)
             {
                 needSync = false;
-                TSingleton<NetManager>.GetInstance().SendToServerCombatProtcol(86, new object[0]);
+                TSingleton<NetManager>.GetInstance().SendToServerCombatProtcol((int)EPvpSubProtcol.PVP_SUB_SYNC_BING, new object[0]);
             }
 
             if (publishSocket != null)
@@ -447,12 +447,12 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
                 BaseStructRev mBase = mProcessList[j];
 
                 //此处不能加TIME来判断要不要解析 !!!
-                if( mBase.mCommand != 127 )
+                if( mBase.mCommand != (short)EMainProtcol.CONNECT_MAIN_COMMAND )
                 {
                     BNeedReconnect = false;
                 }
 
-                if (mBase.mCommand == 50)
+                if (mBase.mCommand == (short)EMainProtcol.PVP_MAIN_COMMAND)
                 {
                     TSingleton<UILogicManager>.GetInstance().RaiseUIEvent(EUILogicEvent.UILogicEvent_RevCombatHeart, null);
                     RemoteManager.GetInstance().BWaitCHeart = false;
@@ -464,10 +464,10 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
 
                 if (needSavePack)
                 {
-                    if (mBase.mCommand == 127) //连线包不记录
+                    if (mBase.mCommand == (short)EMainProtcol.CONNECT_MAIN_COMMAND) //连线包不记录
                         continue;
 
-                    if (mBase.mCommand == 1 && mBase.mSubCommand == 1)
+                    if (mBase.mCommand == (short)EMainProtcol.LOGIN_MAIN_COMMAND && mBase.mSubCommand == (short)EPlayerSubProtcol.LOGIN_SUB_HEART)
                     {
                     }
 
@@ -589,7 +589,7 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
             foreach (int id in WaitPingDict.Keys)
             {
                 UnityEngine.Debug.Log("SendCombatServerPing = " + WaitPingDict[id].ip + "/" + WaitPingDict[id].delay);
-                TSingleton<NetManager>.GetInstance().SendToSeverMainProtcol(121, new object[] { (Int16)id, (Int16)WaitPingDict[id].delay });
+                TSingleton<NetManager>.GetInstance().SendToSeverMainProtcol((int)EPlayerSubProtcol.COMBAT_SERVER_PINGLIST, new object[] { (Int16)id, (Int16)WaitPingDict[id].delay });
                 WaitPingDict.Remove(id);
                 break;
             }
@@ -605,17 +605,17 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
         #region 回调
         void clientTcpSocket_TimeOut(object sender, EventArgs e)
         {
-            EnqueueImp(new BaseStructRev(127, 2, sender as SocketManager));
+            EnqueueImp(new BaseStructRev((short)EMainProtcol.CONNECT_MAIN_COMMAND, (short)ConnectCommand.TimeOut, sender as SocketManager));
         }
 
         void clientTcpSocket_Connected(object sender, EventArgs e)
         {
-            EnqueueImp(new BaseStructRev(127, 0, sender as SocketManager));
+            EnqueueImp(new BaseStructRev((short)EMainProtcol.CONNECT_MAIN_COMMAND, (short)ConnectCommand.Connected, sender as SocketManager));
         }
 
         void clientTcpSocket_Closed(object sender, EventArgs e)
         {
-            EnqueueImp(new BaseStructRev(127, 1, sender as SocketManager));
+            EnqueueImp(new BaseStructRev((short)EMainProtcol.CONNECT_MAIN_COMMAND, (short)ConnectCommand.DisConnect, sender as SocketManager));
         }
 
         void clientTcpSocket_DataReceived(object sender, DataEventArgs e)
@@ -666,7 +666,7 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
             {
 
                 // 在粘包时为了防止出现不够四个字节，不再建立一个包，记录下这些字节
-                if (_position + 4 > buffer.Length)
+                if (_position + HEAD_LENGTH > buffer.Length)
                 {
                     //剩余Byte 及在上面几行 lastLeftByte
                     break;
@@ -778,7 +778,7 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
                 while (_position < ret)
                 {
                     // 在粘包时为了防止出现不够四个字节，不再建立一个包
-                    if (_position + 4 > ret)
+                    if (_position + HEAD_LENGTH > ret)
                     {
                         break;
                     }

@@ -39,14 +39,14 @@ namespace selneRo.RemoteScript
            if (TSingleton<RemoteManager>.GetInstance().publishSocket != null && TSingleton<RemoteManager>.GetInstance().publishSocket.Isconnected())
            {
                TSingleton<RemoteDataMgr>.GetInstance().CurrentSelectServerIndex.Value = -1;
-               TSingleton<NetManager>.GetInstance().SendToServerPublicProtcol(13, info.channel);
+               TSingleton<NetManager>.GetInstance().SendToServerPublicProtcol((int)EPubliSubProtcol.PUBLIC_LOGIN_SUB_LOGIN, info.channel);
            }
         }
 
         private void _OnRequestLoginChannel(object param)
         {
             stLoginParam info = (stLoginParam)param;
-            TSingleton<NetManager>.GetInstance().SendToServerPublicProtcol(13, info.channel); 
+            TSingleton<NetManager>.GetInstance().SendToServerPublicProtcol((int)EPubliSubProtcol.PUBLIC_LOGIN_SUB_LOGIN, info.channel); 
         }
         
     }

@@ -197,7 +197,7 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
                 ServerPackInfo.GetInstance().AddPackage(msgSend);
             }
             buf[0] = (byte)ID_CMD.ID_USER_PACKET_ENUM;
-            Nt_Send(buf, (int)msgSend.mPakLen, msgSend.mReliability);
+            Nt_Send(buf, msgSend.mPakLen, msgSend.mReliability);
             return false;
         }
 

@@ -112,7 +112,7 @@ public class GameMgr:BasePanel
 
     int m_dialogueBoxHeight = 170;
 
-    int m_showMaxCount = 5;
+    int m_showMaxCount = GlobalDefine.DialogeitemShow_num;
 
     private GameObject m_effectone;
 
@@ -253,7 +253,7 @@ public class GameMgr:BasePanel
             m_webAnim.Play("webbuttonAnima");
             m_btnOpenWebSet.SetActive(true);
 
-            yield return new WaitForSeconds(30);
+            yield return new WaitForSeconds(GlobalDefine.GameWebWaittime);
             m_webAnim["webbuttonAnima"].time = m_webAnim["webbuttonAnima"].length;
             m_webAnim["webbuttonAnima"].speed = -1;
             m_webAnim.Play("webbuttonAnima");
@@ -499,7 +499,7 @@ public class GameMgr:BasePanel
                         }
 
                         //计算间隔时间，通过内容
-                        m_spacingTime = m_currLineData.content.Length * ((float)0.18);
+                        m_spacingTime = m_currLineData.content.Length * GlobalDefine.Dialogespaceveryword_time;
 
                         if (m_spacingTime < 1)
                         {
@@ -510,7 +510,7 @@ public class GameMgr:BasePanel
                         {
                             if (!(m_currDialog.GameOver && m_currDialog.GType == GameOverType.GameOver))
                             {
-                                m_spacingTime = 0.5f;
+                                m_spacingTime = GlobalDefine.Dialogespacequickword_time;
                             }
                         }
 
@@ -528,10 +528,10 @@ public class GameMgr:BasePanel
                         m_SpecialUiLabel.text = m_currLineData.content;
                         m_SpecialUiLabel.gameObject.SetActive(true);
                         TweenAlpha.Begin(m_SpecialUiLabel.gameObject, 0.5f, 1);
-                        float ftime = 5f;
+                        float ftime = GlobalDefine.DialogewordFeature_time;
                         if (BottomSetting.Instance.IsEnterQuick)
                         {
-                            ftime = 2f;
+                            ftime = GlobalDefine.DialogewordFeature_quicktime;
                         }
                         yield return new WaitForSeconds(ftime);
                         TweenAlpha.Begin(m_SpecialUiLabel.gameObject, 0.5f, 0);
@@ -582,7 +582,7 @@ public class GameMgr:BasePanel
 
                         if (BottomSetting.Instance.IsEnterQuick)
                         {
-                            m_spacingTime = 3f;
+                            m_spacingTime = GlobalDefine.Dialogespacing_quicktime;
                         }
 
                         m_lineAnimExecutor = TaskManager.CreateTask(setViewPlus(m_dialogueMoveUpDurationTime, m_spacingTime, null));
@@ -726,7 +726,7 @@ public class GameMgr:BasePanel
 
     IEnumerator GameOverWait(int id)
     {
-        yield return new WaitForSeconds(3);
+        yield return new WaitForSeconds(GlobalDefine.GameOverPanelWaittime);
         GameOverChoice.Instance.SetShow(id);
     }
 
@@ -1030,7 +1030,7 @@ public class GameMgr:BasePanel
 
                     OnUpdateLineFinished(false);
 
-                    AddProgress(m_currDialog.Id, 0, true);
+                    AddProgress(m_currDialog.Id, AddProgressType.Type_Auto, true);
 
                     //保存动画选择
                     UpdateInfo(nextid);
@@ -1187,7 +1187,7 @@ public class GameMgr:BasePanel
         {
             m_isGameStart = false;
             m_dialogueMoveUpDurationTime = 0.5f;
-            m_spacingTime = 1;
+            m_spacingTime = GlobalDefine.Dialogespacing_time;
         }
 
         m_currDialog = InfoMgr.Instance.Dialogues[decideId - 1];
@@ -1487,8 +1487,8 @@ public class GameMgr:BasePanel
             return;
         }
 
-        Progress choose_one = ChapterMgr.Instance.GetProgressById(381);    //职业
-        Progress choose_two = ChapterMgr.Instance.GetProgressById(382);    //转化
+        Progress choose_one = ChapterMgr.Instance.GetProgressById(FilterDialogue.ChooseLiulang);    //职业
+        Progress choose_two = ChapterMgr.Instance.GetProgressById(FilterDialogue.ChooseAnying);    //转化
 
         if (choose_one != null)
         {
@@ -1507,10 +1507,10 @@ public class GameMgr:BasePanel
 
         if (InfoMgr.Instance.IsChoosePrefession)
         {
-            FilterChoose_One(239);
-            FilterChoose_One(240);
-            FilterChoose_Two(276);
-            FilterChoose_Two(277);
+            FilterChoose_One(FilterDialogue.DialogeOne);
+            FilterChoose_One(FilterDialogue.DialogeTwo);
+            FilterChoose_Two(FilterDialogue.DialogeThree);
+            FilterChoose_Two(FilterDialogue.DialogeFour);
         }
     }
 
@@ -1521,10 +1521,10 @@ public class GameMgr:BasePanel
             return;
         }
 
-        FilterChoose_One(239);
-        FilterChoose_One(240);
-        FilterChoose_Two(276);
-        FilterChoose_Two(277);
+        FilterChoose_One(FilterDialogue.DialogeOne);
+        FilterChoose_One(FilterDialogue.DialogeTwo);
+        FilterChoose_Two(FilterDialogue.DialogeThree);
+        FilterChoose_Two(FilterDialogue.DialogeFour);
         InfoMgr.Instance.IsChoosePrefession = false;
     }
 
@@ -1540,13 +1540,13 @@ public class GameMgr:BasePanel
         {
             if (InfoMgr.Instance.IsPrefession)
             {
-                btnDecide.LeftIndex = 313;
-                btnDecide.RightIndex = 314;
+                btnDecide.LeftIndex = FilterDialogue.Dialoge_OT_Liulang_1;
+                btnDecide.RightIndex = FilterDialogue.Dialoge_OT_Liulang_2;
             }
             else
             {
-                btnDecide.LeftIndex = 241;
-                btnDecide.RightIndex = 242;
+                btnDecide.LeftIndex = FilterDialogue.Dialoge_OT_Anying_1;
+                btnDecide.RightIndex = FilterDialogue.Dialoge_OT_Anying_2;
             }
         }
     }
@@ -1563,13 +1563,13 @@ public class GameMgr:BasePanel
         {
             if (InfoMgr.Instance.IsPrefession)
             {
-                btnDecide.LeftIndex = 342;
-                btnDecide.RightIndex = 343;
+                btnDecide.LeftIndex = FilterDialogue.Dialoge_TF_Liulang_1;
+                btnDecide.RightIndex = FilterDialogue.Dialoge_TF_Liulang_2;
             }
             else
             {
-                btnDecide.LeftIndex = 278;
-                btnDecide.RightIndex = 279;
+                btnDecide.LeftIndex = FilterDialogue.Dialoge_TF_Anying_1;
+                btnDecide.RightIndex = FilterDialogue.Dialoge_TF_Anying_2;
             }
            
         }

@@ -21,7 +21,7 @@ public class DeadSetting : BasePanel
     void OnClickBack(GameObject obj)
     {
         TSingleton<ResourseManager>.Instance.PlayAudioClipSure();
-        GameMgr.GetInstance().AddProgress(CurrentDialogueId, 0, true);
+        GameMgr.GetInstance().AddProgress(CurrentDialogueId, AddProgressType.Type_Auto, true);
         GameMgr.GetInstance().DeadBackDecide(CurrentDialogueId, NextDialogueId);
         HidePanel();
     }

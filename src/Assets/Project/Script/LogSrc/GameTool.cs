@@ -152,18 +152,18 @@ public class GameTool
                 case DialogeBoxType.Saying:
                     if (bicon)
                     {
-                        resulttemp = "icon+" + 20f.ToString();
-                        height += tempdata.height + 20f;
+                        resulttemp = "icon+" + GlobalDefine.DialogeIconSpace.ToString();
+                        height += tempdata.height + GlobalDefine.DialogeIconSpace;
                     }
                     else
                     {
-                        resulttemp = "label-" + 40f.ToString();
-                        height += tempdata.height - 40f;
+                        resulttemp = "label-" + GlobalDefine.DialogeLineSpace.ToString();
+                        height += tempdata.height - GlobalDefine.DialogeLineSpace;
                     }
                     break;
                 default:
-                    resulttemp = "button+" + 1f.ToString();
-                    height += tempdata.height + 1f;
+                    resulttemp = "button+" + GlobalDefine.DecideLineSpace.ToString();
+                    height += tempdata.height + GlobalDefine.DecideLineSpace;
                     break;
             }
         }
@@ -190,15 +190,15 @@ public class GameTool
                 case DialogeBoxType.Saying:
                     if (bicon)
                     {
-                        height += tempdata.height + 20f;
+                        height += tempdata.height + GlobalDefine.DialogeIconSpace;
                     }
                     else
                     {
-                        height += tempdata.height - 40f;
+                        height += tempdata.height - GlobalDefine.DialogeLineSpace;
                     }
                     break;
                 default:
-                    height += tempdata.height + 1f;
+                    height += tempdata.height + GlobalDefine.DecideLineSpace;
                     break;
             }
         }

@@ -110,7 +110,7 @@ public class GameOverChoice : BasePanel
     {
         OnBtnShow(true);
         SystemConfigManager.ConfigChapter chapt = SystemConfigManager.Instance.GetChapter();
-        if (chapt == SystemConfigManager.ConfigChapter.Chapter_One && CurrentDialogId == 271)
+        if (chapt == SystemConfigManager.ConfigChapter.Chapter_One && CurrentDialogId == FilterDialogue.ChapterOne_TrueEnd)
         {
             Obj_ToTwo.SetActive(true);
             Obj_list.SetActive(false);
@@ -141,7 +141,7 @@ public class GameOverChoice : BasePanel
         onelabel.gameObject.SetActive(true);
         twolabel.gameObject.SetActive(false);
         Obj_lab.gameObject.SetActive(true);
-        yield return new WaitForSeconds(6);
+        yield return new WaitForSeconds(GlobalDefine.GameOverPanelWordwaittime);
         onelabel.gameObject.SetActive(false);
         twolabel.gameObject.SetActive(true);
         Obj_Bg.gameObject.SetActive(true);

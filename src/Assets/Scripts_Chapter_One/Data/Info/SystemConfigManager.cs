@@ -102,7 +102,7 @@ namespace Assets.Scripts_Chapter_One.Data.Info.Info
 
             if (data != null)
             {
-                return data.state == 0 ? true : false;
+                return data.state == (int)ConfigState.State_Open ? true : false;
             }
             throw new Exception("SystemConfigData " + stype + "cannot find");
         }
@@ -139,19 +139,19 @@ namespace Assets.Scripts_Chapter_One.Data.Info.Info
                 m_SystemMgr.ListSystemConfig.Add(data);
                 data = new SystemConfigData() { name = SystemConfigManager.stConfig_Sound };
                 m_SystemMgr.ListSystemConfig.Add(data);
-                data = new SystemConfigData() { name = SystemConfigManager.stConfig_Quick, state = 1 };
+                data = new SystemConfigData() { name = SystemConfigManager.stConfig_Quick, state = (int)ConfigState.State_Close };
                 m_SystemMgr.ListSystemConfig.Add(data);
                 data = new SystemConfigData() { name = SystemConfigManager.stConfig_Pass,state = 1 };
                 m_SystemMgr.ListSystemConfig.Add(data);
                 data = new SystemConfigData() { name = SystemConfigManager.stConfig_FirstLogin };
                 m_SystemMgr.ListSystemConfig.Add(data);
-                data = new SystemConfigData() { name = SystemConfigManager.stConfig_Chapter,state = 1 };
+                data = new SystemConfigData() { name = SystemConfigManager.stConfig_Chapter,state = (int)ConfigChapter.Chapter_One };
                 m_SystemMgr.ListSystemConfig.Add(data);
-                data = new SystemConfigData() { name = SystemConfigManager.stConfig_ChapterOne_Done, state = 1};
+                data = new SystemConfigData() { name = SystemConfigManager.stConfig_ChapterOne_Done, state = (int)ConfigChapterState.Chapter_Open};
                 m_SystemMgr.ListSystemConfig.Add(data);
                 data = new SystemConfigData() { name = SystemConfigManager.stConfig_ChapterTwo_Done};
                 m_SystemMgr.ListSystemConfig.Add(data);
-                data = new SystemConfigData() { name = SystemConfigManager.stConfig_OpenApp,state = 1};
+                data = new SystemConfigData() { name = SystemConfigManager.stConfig_OpenApp,state = (int)ConfigState.State_Close};
                 m_SystemMgr.ListSystemConfig.Add(data);
 
                 TestOpen();

@@ -91,11 +91,11 @@ internal class MemoryItem : Assets.Scripts_Chapter_One.GameUI.GameCorePanel.Dyna
 
     void SetChapterName(int chapter)
     {
-        if (chapter==1)
+        if (chapter==(int)SystemConfigManager.ConfigChapter.Chapter_One)
         {
           m_TiltText.text="第一章：纷争之始";
         }
-        else if(chapter==2)
+        else if(chapter==(int)SystemConfigManager.ConfigChapter.Chapter_Two)
         {
             m_TiltText.text="第二章：逝者之灰";
         }

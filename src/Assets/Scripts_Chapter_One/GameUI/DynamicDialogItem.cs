@@ -249,8 +249,7 @@ namespace Assets.Scripts_Chapter_One.GameUI
             BookMarFlag book = TSingleton<ChapterMgr>.Instance.FindBookMarFlagByIndex(DyDialoguBox.m_Order);
             if (book != null)
             {
-                string time = book.strTime;
-                this.m_DyTime.text = time;
+                this.m_DyTime.text = book.strTime;
             }
             else
             {

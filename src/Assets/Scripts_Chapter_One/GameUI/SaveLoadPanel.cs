@@ -214,8 +214,7 @@ class SaveLoadPanel : DynamicScrollBase
     }
     List<MemoryData> getChapterMemoryList()
     {
-        List<MemoryData> listdata = null;
-        listdata = TSingleton<MemoryConfigManager>.Instance.MemoryManage.ListMemoryConfig;
+        List<MemoryData> listdata = TSingleton<MemoryConfigManager>.Instance.MemoryManage.ListMemoryConfig;
         int chapter = (int)TSingleton<SystemConfigManager>.Instance.GetChapter();
         List<MemoryData> listret = new List<MemoryData>();
         for (int i = 0; i < listdata.Count; i++)

@@ -22,8 +22,7 @@ public class GameTool
     /// </summary>
     public static void InitDir()
     {
-        string curpath = string.Empty;
-        curpath = Application.persistentDataPath + "/";
+        string curpath = Application.persistentDataPath + "/";
         //剧情目录
         string curpath_process = curpath + "ProgressData";
         DirectoryInfo dirinfo = new DirectoryInfo(curpath_process);
@@ -249,8 +248,7 @@ public class GameTool
         string jsonText = readFromTxt(url);
         if (jsonText != null)
         {
-            GameProgressMgr data = (GameProgressMgr)JsonReader.Deserialize(jsonText, typeof(GameProgressMgr));
-            return data;
+            return (GameProgressMgr)JsonReader.Deserialize(jsonText, typeof(GameProgressMgr));
         }
         else
         {
@@ -288,8 +286,7 @@ public class GameTool
         string jsonText = readFromTxt(path);
         if (jsonText != null)
         {
-            List<int> data = (List<int>)JsonReader.Deserialize(jsonText, typeof(List<int>));
-            return data;
+            return (List<int>)JsonReader.Deserialize(jsonText, typeof(List<int>));
         }
         else
         {
@@ -325,8 +322,7 @@ public class GameTool
         string jsonText = readFromTxt(path);
         if (jsonText != null)
         {
-            List<int> data = (List<int>)JsonReader.Deserialize(jsonText, typeof(List<int>));
-            return data;
+            return (List<int>)JsonReader.Deserialize(jsonText, typeof(List<int>));
         }
         else
         {
@@ -353,11 +349,9 @@ public class GameTool
     }
     public static string ReadWebURL()
     {
-        string url = string.Empty;
         string path_url = "WebURL";
         UnityEngine.Object historyObj = cybeZo.FS.Load(path_url);
-        url = ((TextAsset)historyObj).text;
-        return url;
+        return ((TextAsset)historyObj).text;
     }
     /// <summary>
     /// 保存书签
@@ -382,8 +376,7 @@ public class GameTool
         string jsonText = readFromTxt(url);
         if (jsonText != null)
         {
-            BookMarkProgressMgr data = (BookMarkProgressMgr)JsonReader.Deserialize(jsonText, typeof(BookMarkProgressMgr));
-            return data;
+            return (BookMarkProgressMgr)JsonReader.Deserialize(jsonText, typeof(BookMarkProgressMgr));
         }
         else
         {
@@ -426,8 +419,7 @@ public class GameTool
         string jsonText = readFromTxt(url);
         if (jsonText != null)
         {
-            SystemConfigMgr data = (SystemConfigMgr)JsonReader.Deserialize(jsonText, typeof(SystemConfigMgr));
-            return data;
+            return (SystemConfigMgr)JsonReader.Deserialize(jsonText, typeof(SystemConfigMgr));
         }
         else
         {
@@ -470,8 +462,7 @@ public class GameTool
         string jsonText = readFromTxt(url);
         if (jsonText != null && jsonText != string.Empty)
         {
-            MemoryMgr data = (MemoryMgr)JsonReader.Deserialize(jsonText, typeof(MemoryMgr));
-            return data;
+            return (MemoryMgr)JsonReader.Deserialize(jsonText, typeof(MemoryMgr));
         }
         else
         {
@@ -484,8 +475,7 @@ public class GameTool
     /// <param name="name"></param>
     public static void AddCurrentMemeroy(string name)
     {
-        string curpath = string.Empty;
-        curpath = Application.persistentDataPath + "/ProgressData";
+        string curpath = Application.persistentDataPath + "/ProgressData";
         DirectoryInfo dirinfo = new DirectoryInfo(curpath);
         if (!dirinfo.Exists)
         {
@@ -522,8 +512,7 @@ public class GameTool
     /// </summary>
     public static void CopyMemeroy()
     {
-        string curpath = string.Empty;
-        curpath = Application.persistentDataPath + "/ProgressData";
+        string curpath = Application.persistentDataPath + "/ProgressData";
         curpath = curpath + "/" + TSingleton<MemoryConfigManager>.Instance.GetFileName();
         DirectoryInfo dirinfo = new DirectoryInfo(curpath);
         if (!dirinfo.Exists)
@@ -551,8 +540,7 @@ public class GameTool
     /// <param name="filename"></param>
     public static void RemoveCurrentMemeroy(string filename)
     {
-        string curpath = string.Empty;
-        curpath = Application.persistentDataPath + "/ProgressData/";
+        string curpath = Application.persistentDataPath + "/ProgressData/";
         curpath += filename;
         DirectoryInfo dirinfo = new DirectoryInfo(curpath);
         if (!dirinfo.Exists)
@@ -617,8 +605,6 @@ public class GameTool
     }
     private static string GetBeginPah()
     {
-        string path = string.Empty;
-		path = Application.persistentDataPath;
-		return path;
+        return Application.persistentDataPath;
     }
 }

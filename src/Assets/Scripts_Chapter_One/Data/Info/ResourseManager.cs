@@ -68,8 +68,7 @@ public class ResourseManager : TSingleton<ResourseManager>, IDisposable
             url = "CG/C1CG/" + name;
         }
         GameObject gobj = Resources.Load<GameObject>(url);
-        GameObject assetInachieveInstance = (GameObject)GameObject.Instantiate(gobj);
-        return assetInachieveInstance;
+        return (GameObject)GameObject.Instantiate(gobj);
     }
 
     private void loadTexture()
@@ -153,8 +152,7 @@ public class ResourseManager : TSingleton<ResourseManager>, IDisposable
 
     public bool IsHaveAudioClip(string audioName)
     {
-        bool flag = m_AudioClipDictionary.ContainsKey(audioName);
-        return flag;
+        return m_AudioClipDictionary.ContainsKey(audioName);
     }
 
     public void PlayAudioClipInfo(string audioName)

@@ -97,7 +97,7 @@ namespace Assets.Scripts_Chapter_One.GameUI.GameCorePanel
                 string str = text.Substring(i, 1);
                 if (str.Equals("，") || str.Equals("。") || str.Equals("？") || str.Equals("！"))
                 {
-                    int sub = (int)System.Math.Floor((double)(lab.fontSize / 7f));
+                    int sub = (int)System.Math.Floor(lab.fontSize / 7f);
                     lab.spacingX = defaultSpacing - sub;
 
                     if (i < text.Length - sub * 2)//防止溢出

@@ -130,11 +130,11 @@ using Assets.Scripts_Chapter_One.Data.Info.Info;
 
 	public void GetDataList(TDialogFilterFun func, List<Dialogue> temp)
 	{
-		IEnumerator<Dialogue> iter = Dialogues.GetEnumerator () as IEnumerator<Dialogue>;
+		IEnumerator<Dialogue> iter = Dialogues.GetEnumerator ();
 		while (iter.MoveNext()) {
-			if(func(iter.Current as Dialogue))
+			if(func(iter.Current))
 			{
-				temp.Add(iter.Current as Dialogue);
+				temp.Add(iter.Current);
 			}
 		}
 	}

@@ -244,7 +244,7 @@ namespace Assets.Scripts_Chapter_One.GameUI.GameCorePanel.DynamicScroll
                     if (dialog.m_Dialogid < 1)
                         throw new Exception("dialog.m_Dialogid <=1");
 
-                    Dialogue diag = InfoMgr.Instance.Dialogues[dialog.m_Dialogid - 1] as Dialogue;
+                    Dialogue diag = InfoMgr.Instance.Dialogues[dialog.m_Dialogid - 1];
                     if (diag != null)
                         m_buttonDecide = diag.Decide as ButtonDecide;
                     AddEventListener();

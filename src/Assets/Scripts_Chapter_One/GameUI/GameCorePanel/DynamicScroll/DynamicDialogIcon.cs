@@ -376,8 +376,7 @@ namespace Assets.Scripts_Chapter_One.GameUI.GameCorePanel.DynamicScroll
             BookMarFlag bookMarkTime = ChapterMgr.Instance.FindBookMarFlagByIndex(DyDialoguBox.m_Order);
             if (bookMarkTime != null)
             {
-                string strTime = bookMarkTime.strTime;
-                m_Left_Time.text = m_Right_Time.text = strTime;
+                m_Left_Time.text = m_Right_Time.text = bookMarkTime.strTime;
             }
             else
                 throw new System.Exception("SetBookMarkTime is wrong");

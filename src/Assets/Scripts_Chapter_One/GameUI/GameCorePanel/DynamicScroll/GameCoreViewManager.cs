@@ -149,8 +149,7 @@ namespace Assets.Scripts_Chapter_One.GameUI.GameCorePanel.DynamicScroll
 
             for (int i = 0; i < 3; i++)
             {
-                Queue<DynamicScrollBase> t = null;
-                t = new Queue<DynamicScrollBase>();
+                Queue<DynamicScrollBase> t = new Queue<DynamicScrollBase>();
 
                 m_UIDicBase.Add((DynamicUIType)i, t);
             }

@@ -9,7 +9,7 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
 
         static AutoIReceriver()
         {
-            _instance = default(T) != null ? default(T) : Activator.CreateInstance<T>();
+            _instance = new T();
         }
 
 

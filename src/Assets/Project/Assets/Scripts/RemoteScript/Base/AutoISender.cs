@@ -10,7 +10,7 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
 
         static AutoISender()
         {
-            _instance = default(T) != null ? default(T) : Activator.CreateInstance<T>();
+            _instance = new T();
         }
 
 

@@ -18,7 +18,7 @@ public class AddProgressMessageBoxPanel : BasePanel
     {
         Instance = this;
         SetPanel(gameObject);
-        m_input = GetObj("Name/Input").GetComponent<UIInput>() as UIInput;
+        m_input = GetObj("Name/Input").GetComponent<UIInput>();
         UIEventListener.Get(GetObj("Add")).onClick = OnClick_AddProgress;
         UIEventListener.Get(GetObj("Del")).onClick = OnClick_Close;
     }

@@ -179,8 +179,8 @@ public class GameTool
     {
         float height = 0f;
         int start = Math.Max(0, fromIdx);
-        int num = Math.Min(fromIdx + cnt, dataSource.Count);
-        for (int i = start; i < num; i++)
+        int end = Math.Min(fromIdx + cnt, dataSource.Count);
+        for (int i = start; i < end; i++)
         {
             DialogueBox tempdata = dataSource[i];
             bool bicon = tempdata.m_Info == null ? false : tempdata.m_Info.Length > 0 ? true : false;

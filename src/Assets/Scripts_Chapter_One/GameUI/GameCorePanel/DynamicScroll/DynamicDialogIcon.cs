@@ -220,9 +220,9 @@ namespace Assets.Scripts_Chapter_One.GameUI.GameCorePanel.DynamicScroll
             }
             InitWidth(label, twoLabel, labWidth);
             int labelSpace = label.fontSize + label.spacingX;
-            int num = labWidth / labelSpace;
+            int lineLength = labWidth / labelSpace;
             int allLength = content.Length;
-            if (allLength <= num)
+            if (allLength <= lineLength)
             {
                 label.text = content;
                 m_Left_Label_Two.text = String.Empty;
@@ -230,37 +230,37 @@ namespace Assets.Scripts_Chapter_One.GameUI.GameCorePanel.DynamicScroll
             }
             else
             {
-                int num1 = allLength / num;
-                int num2 = allLength % num;
-                String sort = content.Substring(allLength - 1, 1);
-                if (num2 == 1)
+                int lineCount = allLength / lineLength;
+                int lastLineLength = allLength % lineLength;
+                String lastChar = content.Substring(allLength - 1, 1);
+                if (lastLineLength == 1)
                 {
-                    if (sort.Equals("，") || sort.Equals("。") || sort.Equals("？") || sort.Equals("！"))
+                    if (lastChar.Equals("，") || lastChar.Equals("。") || lastChar.Equals("？") || lastChar.Equals("！"))
                     {
-                        label.gameObject.GetComponent<UIWidget>().width = (num + 1) * labelSpace;
-                        twoLabel.gameObject.GetComponent<UIWidget>().width = (num + 1) * labelSpace;
-                        if (allLength <= num + 1)
+                        label.gameObject.GetComponent<UIWidget>().width = (lineLength + 1) * labelSpace;
+                        twoLabel.gameObject.GetComponent<UIWidget>().width = (lineLength + 1) * labelSpace;
+                        if (allLength <= lineLength + 1)
                         {
                             labTextOne = content;
                             labTextTwo = String.Empty;
                         }
                         else
                         {
-                            labTextOne = content.Substring(0, num + 1);
-                            labTextTwo = content.Substring(num + 1, allLength - num - 1);
+                            labTextOne = content.Substring(0, lineLength + 1);
+                            labTextTwo = content.Substring(lineLength + 1, allLength - lineLength - 1);
                         }
                     }
                     else
                     {
-                        if (allLength <= num + 1)
+                        if (allLength <= lineLength + 1)
                         {
                             labTextOne = content;
                             labTextTwo = String.Empty;
                         }
                         else
                         {
-                            labTextOne = content.Substring(0, num);
-                            labTextTwo = content.Substring(num, allLength - num);
+                            labTextOne = content.Substring(0, lineLength);
+                            labTextTwo = content.Substring(lineLength, allLength - lineLength);
                         }
                         label.gameObject.GetComponent<UIWidget>().width = labWidth;
                         twoLabel.gameObject.GetComponent<UIWidget>().width = labWidth;
@@ -268,15 +268,15 @@ namespace Assets.Scripts_Chapter_One.GameUI.GameCorePanel.DynamicScroll
                 }
                 else
                 {
-                    if (allLength <= num + 1)
+                    if (allLength <= lineLength + 1)
                     {
                         labTextOne = content;
                         labTextTwo = String.Empty;
                     }
                     else
                     {
-                        labTextOne = content.Substring(0, num);
-                        labTextTwo = content.Substring(num, allLength - num);
+                        labTextOne = content.Substring(0, lineLength);
+                        labTextTwo = content.Substring(lineLength, allLength - lineLength);
                     }
                     label.gameObject.GetComponent<UIWidget>().width = labWidth;
                     twoLabel.gameObject.GetComponent<UIWidget>().width = labWidth;

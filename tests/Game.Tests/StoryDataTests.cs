@@ -276,11 +276,10 @@ namespace Game.Tests
             MemoryData old = mem.GetMemoryData("B");
             int index = mem.MemoryManage.ListMemoryConfig.FindIndex(d => old == d);
             mem.RemoveMemroy(old);
-            WaitFor(() => GameTool.ReadMemroyConfig().ListMemoryConfig.Count == 2);
             MemoryData middle = mem.AddCurMemory(mem.GetLastWordText());
             mem.AddMemoryToList(middle, index + 1);
-            WaitFor(() => GameTool.ReadMemroyConfig().ListMemoryConfig.Count == 3);
 
+            // read back at once, as loading a slot does
             mem.Init();
             List<MemoryData> list = mem.MemoryManage.ListMemoryConfig;
             Assert.Equal("A", list[0].name);

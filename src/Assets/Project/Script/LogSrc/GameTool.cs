@@ -446,11 +446,7 @@ public class GameTool
     public static void SaveMemoryConfig(object obj)
     {
         string path = GetChapterPath("MemoryPath.txt", false);
-        ThreadPool.QueueUserWorkItem(o =>
-        {
-            string writer = JsonWriter.Serialize(obj);
-            writerToTxt(path, writer);
-        });
+        writerToTxt(path, JsonWriter.Serialize(obj));
     }
     /// <summary>
     /// 读取存档数据

@@ -154,6 +154,8 @@ namespace Game.Tests
             string persistent = Path.Combine(Path.GetTempPath(), "nettest-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", persistent);
             ServerInfoManager servers = ServerInfoManager.GetInstance();
+            cybeZo.FS.loadXmlNodeListFromStreamingAssetsPath("ServerInfo.xml");
+            File.Open(Application.dataPath + "/StreamingAssets/ServerInfo.xml", FileMode.Open, FileAccess.Read, FileShare.None).Dispose();
             servers.PhpRetIp = "127.0.0.1";
             servers.PhpRetPort = Port.ToString();
             List<string> levels = new List<string>();
@@ -299,6 +301,8 @@ namespace Game.Tests
         public void SentPacketsAreOneFramePlainForPublicAndRc4Otherwise()
         {
             ServerInfoManager servers = ServerInfoManager.GetInstance();
+            cybeZo.FS.loadXmlNodeListFromStreamingAssetsPath("ServerInfo.xml");
+            File.Open(Application.dataPath + "/StreamingAssets/ServerInfo.xml", FileMode.Open, FileAccess.Read, FileShare.None).Dispose();
             ServerInfo pub;
             Assert.True(servers.GetServerInfo("Public", out pub));
             Assert.Equal("127.0.0.1", pub.Ip);

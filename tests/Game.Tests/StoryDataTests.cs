@@ -32,7 +32,7 @@ namespace Game.Tests
             GameCoreViewManager.Instance.InitData(DynamicDialogBoxManager.Instance.ListDialogBox, null);
         }
 
-        // GameTool writes on ThreadPool threads: poll (bounded) until the file shows the change.
+        // Poll (bounded) until the file shows the change.
         private static void WaitFor(Func<bool> done)
         {
             Stopwatch watch = Stopwatch.StartNew();
@@ -147,6 +147,7 @@ namespace Game.Tests
             Assert.Equal(GameOverType.Dead, list[0].GType);
             Assert.Equal(DialogueType.Animation, list[1].Type);
             Assert.Contains("\"Type\":\"MapButton\"", JsonWriter.Serialize(list));
+            Assert.Equal('q', JsonReader.Deserialize(JsonWriter.Serialize('q'), typeof(char)));
 
             string text = "引号\" 反斜杠\\ 行\r\n制表\t控制\u0001 /";
             string json = JsonWriter.Serialize(new BookMarFlag { strTime = text });
@@ -164,8 +165,10 @@ namespace Game.Tests
         public void ProgressAndTranscriptComeBackAfterRestart()
         {
             NewGame();
-            Play(1, 1);
-            Play(4, 1);
+            // two saves back to back: the second is on disk when it returns
+            ChapterMgr.Instance.AddProgress(1, 1);
+            ChapterMgr.Instance.AddProgress(4, 1);
+            Assert.Equal(2, SavedProgresses());
 
             ChapterMgr.Instance.InitProgress();
             Assert.Equal(2, ChapterMgr.Instance.ProgressCount);

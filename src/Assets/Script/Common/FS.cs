@@ -284,13 +284,13 @@ namespace cybeZo
             Stream stream = loadStreamFromStreamingAssetsPath(filename);
             if (stream == null)
                 return null;
-            return XmlReader.Create(stream);
+            return XmlReader.Create(stream, new XmlReaderSettings { CloseInput = true });
         }
 		
         public static XmlNodeList loadXmlNodeListFromStreamingAssetsPath(string filename)
         {
             //Load file
-            XmlReader reader = loadXmlReaderFromStreamingAssetsPath(filename);
+            using XmlReader reader = loadXmlReaderFromStreamingAssetsPath(filename);
 			
             XmlDocument xmlDoc = new XmlDocument();
             try

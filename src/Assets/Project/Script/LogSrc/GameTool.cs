@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Threading;
 using Assets.Scripts_Chapter_One.Data.Info.Info;
 using Assets.Scripts_Chapter_One.Flow;
 using UnityEngine;
@@ -220,10 +219,7 @@ public class GameTool
     public static void SaveTime(string time)
     {
         string path = GetChapterPath("LogionTime.txt");
-        ThreadPool.QueueUserWorkItem(o =>
-        {
-            writerToTxt(path, time);
-        });
+        writerToTxt(path, time);
     }
     /// <summary>
     /// 存储当前游戏的数据
@@ -232,11 +228,7 @@ public class GameTool
     public static void SaveGame(object obj)
     {
         string path = GetChapterPath("SaveInfo.txt");
-        ThreadPool.QueueUserWorkItem(o =>
-        {
-            string writer = JsonWriter.Serialize(obj);
-            writerToTxt(path, writer);
-        });
+        writerToTxt(path, JsonWriter.Serialize(obj));
     }
     /// <summary>
     /// 读取游戏数据
@@ -300,17 +292,14 @@ public class GameTool
     public static void SaveLineDatas(List<DialogueBox> dbList)
     {
         string path = GetChapterPath("LineHeights.txt");
-        ThreadPool.QueueUserWorkItem(o =>
+        List<int> height = new List<int>();
+        for (int i = 0; i < dbList.Count; i++)
         {
-            List<int> height = new List<int>();
-            for (int i = 0; i < dbList.Count; i++)
-            {
-                height.Add(dbList[i].height);
-                height.Add(dbList[i].spacingx);
-            }
-            string writer = JsonWriter.Serialize(height);
-            writerToTxt(path, writer);
-        });
+            height.Add(dbList[i].height);
+            height.Add(dbList[i].spacingx);
+        }
+        string writer = JsonWriter.Serialize(height);
+        writerToTxt(path, writer);
     }
     /// <summary>
     /// 读取书签中保存的预制件的高度
@@ -336,16 +325,13 @@ public class GameTool
     public static void SaveBookMarkLineDatas(List<DialogueBox> dbList)
     {
         string path = GetChapterPath("BookMarkHeights.txt");
-        ThreadPool.QueueUserWorkItem(o =>
+        List<int> height = new List<int>();
+        for (int i = 0; i < dbList.Count; i++)
         {
-            List<int> height = new List<int>();
-            for (int i = 0; i < dbList.Count; i++)
-            {
-                height.Add(dbList[i].height);
-            }
-            string writer = JsonWriter.Serialize(height);
-            writerToTxt(path, writer);
-        });
+            height.Add(dbList[i].height);
+        }
+        string writer = JsonWriter.Serialize(height);
+        writerToTxt(path, writer);
     }
     public static string ReadWebURL()
     {
@@ -360,11 +346,7 @@ public class GameTool
     public static void SaveBookMark(object obj)
     {
         string path = GetChapterPath("BookMarkPath.txt");
-        ThreadPool.QueueUserWorkItem(o =>
-        {
-            string writer = JsonWriter.Serialize(obj);
-            writerToTxt(path, writer);
-        });
+        writerToTxt(path, JsonWriter.Serialize(obj));
     }
     /// <summary>
     /// 读取书签
@@ -403,11 +385,7 @@ public class GameTool
     public static void SaveSystemConfig(object obj)
     {
         string path = GetChapterPath("SystemConfig.txt", false);
-        ThreadPool.QueueUserWorkItem(o =>
-        {
-            string writer = JsonWriter.Serialize(obj);
-            writerToTxt(path, writer);
-        });
+        writerToTxt(path, JsonWriter.Serialize(obj));
     }
     /// <summary>
     /// 读取系统数据

@@ -57,7 +57,7 @@ namespace selneRo.JsonFx
         #region Write Methods
 
         /// <summary>
-        /// 写出一个值:null,字符串,枚举(名字),布尔,数字,字典,列表,其余按公有字段写成对象
+        /// 写出一个值:null,字符串与字符,枚举(名字),布尔,数字,字典,列表,其余按公有字段写成对象
         /// </summary>
         /// <param name="value"></param>
         public void Write(object value)
@@ -67,9 +67,9 @@ namespace selneRo.JsonFx
                 this.Writer.Append(JsonReader.LiteralNull);
                 return;
             }
-            if (value is string)
+            if (value is string || value is char)
             {
-                this.Write((string)value);
+                this.Write(value.ToString());
                 return;
             }
             if (value is Enum)

@@ -239,7 +239,7 @@ public class GameMgr:BasePanel
     {
         if (brul)
         {
-            StartCoroutine(openLogo());
+            StartCoroutine("openLogo");
         }
     }
     IEnumerator openLogo()

@@ -263,7 +263,7 @@ class SaveLoadPanel : DynamicScrollBase
             MemoryData data = m_MemoryList[i];
             float height = -GetHeightByIndex(m_MemoryList, i);
             Vector3 pos = new Vector3(0, height, 0);
-            item.gameObject.name = index.ToString();
+            item.gameObject.name = i.ToString();
             item.gameObject.transform.localPosition = pos;  //把当前创建的 item 位置都位移到 index 位置上。
             item.gameObject.SetActive(true);  //显示
             ShowButtonPos(height - data.height);

@@ -198,9 +198,9 @@ public class ResourseManager : TSingleton<ResourseManager>, IDisposable
     }
     public void PlayPrePanelSound()
     {
-        AudioSource.PlayClipAtPoint(ResourseManager.Instance.GetAudioClip(SoundType.Sound9.ToString()), Vector3.zero);
-        AudioSource.PlayClipAtPoint(ResourseManager.Instance.GetAudioClip(SoundType.Sound17.ToString()), Vector3.zero);
-        AudioSource.PlayClipAtPoint(ResourseManager.Instance.GetAudioClip(SoundType.Sound34.ToString()), Vector3.zero);
+        PlayAudioClipInfo(SoundType.Sound9.ToString());
+        PlayAudioClipInfo(SoundType.Sound17.ToString());
+        PlayAudioClipInfo(SoundType.Sound34.ToString());
     }
 
 

@@ -36,7 +36,7 @@ public class ListPanel : BasePanel
         obj_ChapterOneUnDone = GetObj("Scroll View/Root/Chapter_1/Background/Undone");
         obj_ChapterTwoDone = GetObj("Scroll View/Root/Chapter_2/Background/Done");
         obj_ChapterTwoUnDone = GetObj("Scroll View/Root/Chapter_2/Background/Undone");
-        obj_ChapterOneGrey = GetObj("Scroll View/Root/Chapter_2/Background/Grey");
+        obj_ChapterOneGrey = GetObj("Scroll View/Root/Chapter_1/Background/Grey");
         obj_ChapterTwoGrey = GetObj("Scroll View/Root/Chapter_2/Background/Grey");
 
         obj_ChapterOneTexture = GetObj("Scroll View/Root/Chapter_1/Background/Texture");

@@ -17,6 +17,7 @@ public class MessageBoxPanel : BasePanel
         m_labelMessage.text = message;
         base.ShowPanel();
         this.transform.localPosition = Vector3.zero;
+        StopAllCoroutines();
         StartCoroutine(ShowTime());
     }
 

@@ -93,7 +93,7 @@ namespace Assets.Scripts_Chapter_One.GameUI.GameCorePanel.DynamicScroll
         {
             if (!SystemConfigManager.Instance.IsChapterOne())
                 return;
-            if (DialogIndex == 381 || DialogIndex == 381)
+            if (DialogIndex == 381 || DialogIndex == 382)
             {
                 InfoMgr.Instance.IsChoosePrefession = true;
                 InfoMgr.Instance.IsPrefession = type == DirectionType.left;

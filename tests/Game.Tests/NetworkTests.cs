@@ -301,8 +301,6 @@ namespace Game.Tests
         public void SentPacketsAreOneFramePlainForPublicAndRc4Otherwise()
         {
             ServerInfoManager servers = ServerInfoManager.GetInstance();
-            cybeZo.FS.loadXmlNodeListFromStreamingAssetsPath("ServerInfo.xml");
-            File.Open(Application.dataPath + "/StreamingAssets/ServerInfo.xml", FileMode.Open, FileAccess.Read, FileShare.None).Dispose();
             ServerInfo pub;
             Assert.True(servers.GetServerInfo("Public", out pub));
             Assert.Equal("127.0.0.1", pub.Ip);

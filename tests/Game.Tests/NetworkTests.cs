@@ -263,7 +263,14 @@ namespace Game.Tests
             remote.ConnectGameServer("127.0.0.1", closedPort);
             Pump(() => timeOuts.Count == 1);
             Assert.Empty(connected);
+            // connecting anew, and disposing, close the socket that failed
+            Socket refused = ClientSocket(remote.gameSocket);
+            remote.gameSocket.ReconnectServer();
+            Assert.True(refused.SafeHandle.IsClosed);
+            Pump(() => timeOuts.Count == 2);
+            refused = ClientSocket(remote.gameSocket);
             remote.CloseSockets(0);
+            Assert.True(refused.SafeHandle.IsClosed);
             remote.UpdateMessage(0f);
             disconnects.Clear();
 
@@ -294,7 +301,27 @@ namespace Game.Tests
             Assert.Single(disconnects);
             remote.SendMessage(new BaseStructSend(2, 3));
             Assert.Equal(2, disconnects.Count);
-            Assert.Single(timeOuts);
+            Assert.Equal(2, timeOuts.Count);
+
+            // sends the peer does not read, then the socket closes under them: the failed sends end quietly
+            remote.ConnectGameServer("127.0.0.1", Port);
+            Accept();
+            Pump(() => connected.Count == 2);
+            for (int i = 0; i < 200; i++)
+            {
+                BaseStructSend big = new BaseStructSend(2, 3);
+                for (int j = 0; j < 15000; j++)
+                    big.WriteInt(j);
+                remote.gameSocket.SendTcpMessage(big);
+            }
+            remote.DisposeGameServer();
+            Thread.Sleep(200);
+        }
+
+        static Socket ClientSocket(SocketManager manager)
+        {
+            object imp = typeof(SocketManager).GetField("m_pSocket", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager);
+            return (Socket)typeof(TcpSocketImp).GetField("clientTcpSocket", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(imp);
         }
 
         [Fact]
@@ -380,8 +407,10 @@ namespace Game.Tests
                 // a recorded message keeps its whole 8-byte time
                 Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
                 MsgRawControl record = new MsgRawControl();
+                long before = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
                 record.Add(3, new byte[] { 1, 2, 3 }, 3);
                 long time = record.mAllMsg[0].getTime();
+                Assert.InRange(time, before, DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
                 record.Save();
                 byte[] saved = File.ReadAllBytes(Directory.GetFiles(folder, "*.rec")[0]);
                 Assert.Equal(17, saved.Length);

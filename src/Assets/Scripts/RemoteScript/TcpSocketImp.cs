@@ -40,6 +40,12 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
                 return;
             }
             m_Status = SOCKET_STATUS.CONNECTING;
+            if (clientTcpSocket != null)
+            {
+                mRevEvent.Completed -= mRevEvent_Completed;
+                clientTcpSocket.Close();
+                mRevEvent.Dispose();
+            }
             clientTcpSocket = new Socket(AddressFamily.InterNetwork,SocketType.Stream, ProtocolType.Tcp);
 
             IPAddress ipaddress = IPAddress.Parse(tcpServerIp);
@@ -197,7 +203,16 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
         private void sendCallback(IAsyncResult asyncSend)
         {
             Socket clientSocket = (Socket)asyncSend.AsyncState;
-            int bytesSent = clientSocket.EndSend(asyncSend);
+            int bytesSent;
+            try
+            {
+                bytesSent = clientSocket.EndSend(asyncSend);
+            }
+            catch (Exception e)
+            {
+                LogError("sendCallback::" + e.Message);
+                return;
+            }
             if (bytesSent == 0)
             {
                 LogError("Send err bytesSent == 0!");
@@ -212,7 +227,7 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
         }
         public override void Dispose()
         {
-            if (clientTcpSocket != null && clientTcpSocket.Connected)
+            if (clientTcpSocket != null)
             {
                 try
                 {

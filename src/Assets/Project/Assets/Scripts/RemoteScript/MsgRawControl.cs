@@ -42,7 +42,7 @@ internal class MsgRaw_t
 
         mRev = new byte[length];
         Array.Copy(p, mRev, length);
-        tNowMs = (DateTime.UtcNow.Ticks - time1970_Ticks) / 1000000;
+        tNowMs = (DateTime.UtcNow.Ticks - time1970_Ticks) / TimeSpan.TicksPerMillisecond;
     }
 
     public void toFs(FileStream fs)

@@ -547,7 +547,7 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
                 {
                     try
                     {
-                        Socket sSend = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                        using Socket sSend = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                         sSend.Blocking = true;
                         System.Net.IPAddress ip = System.Net.IPAddress.Parse(WaitPingDict[id].ip);
                         System.Net.IPEndPoint point = new System.Net.IPEndPoint(ip, WaitPingDict[id].port);

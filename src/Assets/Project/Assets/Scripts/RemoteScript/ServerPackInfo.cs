@@ -30,10 +30,10 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
 
         public float getLastPackRate()
         {
-            long tiknow = (DateTime.UtcNow.Ticks - MsgRaw_t.time1970_Ticks)/ 1000000;
-            long lasttime = tiknow - 50;
+            long tiknow = (DateTime.UtcNow.Ticks - MsgRaw_t.time1970_Ticks)/ TimeSpan.TicksPerMillisecond;
+            long lasttime = tiknow - 5000;
             float rate = 0.0f;
-            for (int i = m_MsgRawControl.mAllMsg.Count - 1; i > 0; --i)
+            for (int i = m_MsgRawControl.mAllMsg.Count - 1; i >= 0; --i)
             {
                 if (m_MsgRawControl.mAllMsg[i].getTime() < lasttime)
                 {
@@ -51,11 +51,11 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
         public long getPackMsgSize(long second)
         {
             long rate = 0;
-            for (int i = m_MsgRawControl.mAllMsg.Count - 1; i > 0; --i)
+            for (int i = m_MsgRawControl.mAllMsg.Count - 1; i >= 0; --i)
             {
                 if (m_MsgRawControl.mAllMsg[i] != null)
                 {
-                    long time = m_MsgRawControl.mAllMsg[i].getTime();
+                    long time = m_MsgRawControl.mAllMsg[i].getTime() / 1000;
                     if (time == second)
                     {
                         rate += m_MsgRawControl.mAllMsg[i].getMsgSize();

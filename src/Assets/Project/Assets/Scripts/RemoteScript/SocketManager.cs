@@ -198,7 +198,7 @@ namespace selneRo.Project.Assets.Scripts.RemoteScript
             }
             buf[0] = (byte)ID_CMD.ID_USER_PACKET_ENUM;
             Nt_Send(buf, msgSend.mPakLen, msgSend.mReliability);
-            return false;
+            return true;
         }
 
         public override void Update()

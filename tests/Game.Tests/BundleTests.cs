@@ -121,6 +121,17 @@ namespace Game.Tests
             Bundle(outDir, "Model/A", "A.prefab", "");
             Assert.Equal(mDir + "/Res/Model/A.unity3d", mgr.GetAssetPath("Model/A"));
 
+            // A module marked for the out folder, its out file missing: loaded from the shipped folder.
+            dep.UpdateLocalXml(new List<ABDependenceData> { new ABDependenceData { srcRes = "Config/Shaders", ver = 1, tag = '\u0003' } }, 4, true);
+            Bundle(Res, "Config/Shaders", "a.shader", "");
+            string loaded = "not yet";
+            cybeZo.FS.IS_AB = true;
+            mgr.LoadDataResAb(delegate(string path) { loaded = path; }, false, "");
+            cybeZo.FS.IS_AB = false;
+            Frames(() => loaded == null);
+            Assert.NotNull(cybeZo.FS.m_ResourceABs[0]);
+            cybeZo.FS.ClearResourceABs();
+
             // An update list that is not a bundle: taken as none shipped, and looked for again on the next call.
             dep.Dispose();
             dep.inOk = false;

@@ -244,7 +244,7 @@ public class AbResMgr : BaseAbResLoad
             if (cybeZo.TSingleton<ABDependenceDataMgr>.GetInstance().NeedUseOutRes(assetName))
             {
                 prefix = m_dirResOut;
-                if (prefix.StartsWith(FILE_PREFIX))
+                if (!prefix.StartsWith(FILE_PREFIX))
                 {
                     string tt = prefix + assetName + ".unity3d";
                     if (!System.IO.File.Exists(tt))

@@ -175,6 +175,7 @@ public class ThirdPtfMgr : MonoBehaviour
 		if (Instance != null)
         {
             DestroyImmediate(gameObject);
+            return;
         }
 		else
         {

@@ -53,6 +53,15 @@ namespace Game.Tests
 
             Assert.True(mgr.IsInit);
             Assert.True(finished);
+
+            // the scene loaded again: its manager goes at once, with nothing added to it afterwards
+            TextWriter console = Console.Out;
+            StringWriter log = new StringWriter();
+            Console.SetOut(log);
+            new GameObject("ThirdPtfMgr").AddComponent<ThirdPtfMgr>();
+            Console.SetOut(console);
+            Assert.Same(mgr, ThirdPtfMgr.Instance);
+            Assert.DoesNotContain("Exception", log.ToString());
         }
 
         [Fact]

@@ -47,9 +47,9 @@ namespace Game.Tests
                 }
                 catch (Exception)
                 {
-                    // a file being rewritten
+                    // not there yet
                 }
-                Assert.True(watch.ElapsedMilliseconds < 5000, "ThreadPool write did not land");
+                Assert.True(watch.ElapsedMilliseconds < 5000, "the write did not land");
                 Thread.Sleep(10);
             }
         }
